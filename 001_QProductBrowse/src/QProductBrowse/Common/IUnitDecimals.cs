@@ -1,0 +1,11 @@
+namespace QProductBrowse.Common {
+    using TorviLix;
+
+    public interface IUnitDecimals {
+
+        /// <summary>
+        /// The bool result tells whether decCount holds a usable value.
+        /// </summary>
+        bool getDecimalCount(disciplineId discipline, unitId unit, out int decCount);
+    }
+}

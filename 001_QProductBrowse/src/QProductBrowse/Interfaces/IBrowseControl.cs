@@ -1,0 +1,21 @@
+namespace QProductBrowse.Interfaces {
+    using TorviLix;
+
+    /// <summary>
+    /// Defines common methods of browse tree object
+    /// </summary>
+    internal interface IBrowseControl{
+        IProductBrowseItem selectedItem { get; }
+        bool enabled { get; set; }
+
+        void addNode(IProductBrowseItem obj);
+        void copyFrom(IBrowseControl browseControl);
+        /// <summary>
+        /// The bool result lets callers learn whether a node was actually replaced.
+        /// </summary>
+        bool replaceNode(IProductBrowseItem bi);
+        void reset();
+        void sort();
+        void showNode(string name);
+    }
+}
