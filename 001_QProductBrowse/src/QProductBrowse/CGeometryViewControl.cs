@@ -3,8 +3,9 @@ using System.Drawing;
 using System.IO;
 using BrowserControlLib;
 using MagiQpdSrv;
-using Qdraw;
+using qdll_shape_3d_wrapper_fw40;
 using QProductBrowse.Interfaces;
+using QProductBrowse.Common;
 
 namespace QProductBrowse
 {

@@ -5,6 +5,7 @@ using BrowserControlLib;
 using MagiQpdSrv;
 using QProductBrowse.Interfaces;
 using QProductBrowse.QProductBrowserForm.QProductBrowseThreading;
+using QProductBrowse.QProductBrowserForm.diagram;
 using QProductProperties;
 
 namespace QProductBrowse

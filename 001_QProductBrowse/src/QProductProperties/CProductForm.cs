@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 
+using QProductBrowse;
 using QProductBrowse.Common;
 using QProductBrowse.Interfaces;
 using QProductBrowse.Properties;

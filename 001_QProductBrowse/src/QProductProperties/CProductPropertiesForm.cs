@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using QProductBrowse.Common;
 using QProductBrowse.Interfaces;
 using QProductBrowse.SrcProperties;
+using QProductBrowse.QProductBrowserForm.diagram;
 // Using declarations ---------------------------------------------------------
 
 namespace QProductProperties

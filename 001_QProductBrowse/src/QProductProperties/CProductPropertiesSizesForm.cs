@@ -6,6 +6,7 @@ using QProductBrowse.Common;
 using QProductBrowse.Interfaces;
 using QProductBrowse.Properties;
 using QProductBrowse.SrcProperties;
+using QProductBrowse.QProductBrowserForm.diagram;
 // Using declaratrions --------------------------------------------------------
 
 namespace QProductProperties

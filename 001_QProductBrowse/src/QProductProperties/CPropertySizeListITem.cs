@@ -13,6 +13,7 @@ namespace QProductProperties
         , IProductListItem, IProductPropertiesItem
     {
         private IProductListItem m_sListItem;
+        private CProductPropertiesItem m_processProduct;
 
         public CPropertySizeListITem(IProductListItem sli)
         {
@@ -117,6 +118,65 @@ namespace QProductProperties
                 // Size rows have no nested sizes; a new empty list is returned on each call.
                 return new List<CPropertySizeListITem>();
             }
+        }
+
+        public bool
+        hasSoundData(processId process)
+        {
+            return processProduct.hasSoundData(process);
+        }
+
+        public bool
+        getTechDiagram(processId process, out CDiagram diagram, out Image diagramPng, Size diagramSize)
+        {
+            return processProduct.getTechDiagram(process, out diagram, out diagramPng, diagramSize);
+        }
+
+        public bool
+        getSoundGraph(processId process, out Image soundPng, Size soundSize)
+        {
+            return processProduct.getSoundGraph(process, out soundPng, soundSize);
+        }
+
+        public void
+        setOperationPoint(processId process, int x, int y, Size diagramSize, float? adjustment)
+        {
+            processProduct.setOperationPoint(process, x, y, diagramSize, adjustment);
+        }
+
+        public void
+        setAdjustedOperationPoint(processId process, float qv_ls, float? adjustment)
+        {
+            processProduct.setAdjustedOperationPoint(process, qv_ls, adjustment);
+        }
+
+        public bool
+        getOperationPoint(processId process, out COperationPoint op)
+        {
+            return processProduct.getOperationPoint(process, out op);
+        }
+
+        /// <summary>
+        /// The process members work as for a family item, on this size and a copy of its operation
+        /// points taken on first use.
+        /// </summary>
+        private CProductPropertiesItem
+        processProduct
+        {
+            get
+            {
+                if (m_processProduct == null)
+                {
+                    m_processProduct = new CSizeProcessProduct(productItem);
+                    m_processProduct.processInfo.copyProcessFrom(processInfo);
+                }
+                return m_processProduct;
+            }
+        }
+
+        private class CSizeProcessProduct : CProductPropertiesItem
+        {
+            public CSizeProcessProduct(CProductSearchItem psi) : base(psi) { }
         }
 
         private void

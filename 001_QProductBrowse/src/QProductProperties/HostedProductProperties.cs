@@ -3,6 +3,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
+using QProductBrowse;
 using MagiQpdSrv;
 using QProductBrowse.Common;
 using QProductBrowse.Interfaces;

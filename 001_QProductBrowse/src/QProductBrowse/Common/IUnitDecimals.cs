@@ -1,5 +1,5 @@
 namespace QProductBrowse.Common {
-    using TorviLix;
+    using MagiQpdSrv;
 
     public interface IUnitDecimals {
 

@@ -1,5 +1,5 @@
 namespace QProductBrowse.Interfaces {
-    using TorviLix;
+    using MagiQpdSrv;
 
     /// <summary>
     /// Defines common methods of browse tree object

@@ -2,7 +2,7 @@ namespace QProductBrowse.Interfaces {
     using System;
     using System.Drawing;
 
-    using TorviLix;
+    using MagiQpdSrv;
 
     using QProductBrowse.Common;
 

@@ -1,5 +1,5 @@
 namespace QProductBrowse.Interfaces {
-    using TorviLix;
+    using MagiQpdSrv;
 
     /// <summary>
     /// Defines methods of a browse tree item

@@ -1,5 +1,5 @@
 namespace QProductBrowse.Interfaces {
-    using TorviLix;
+    using MagiQpdSrv;
 
     using QProductBrowse.Common;
 

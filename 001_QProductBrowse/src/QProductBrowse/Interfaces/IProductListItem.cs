@@ -1,7 +1,7 @@
 namespace QProductBrowse.Interfaces {
     using System.Drawing;
 
-    using TorviLix;
+    using MagiQpdSrv;
 
     using QProductBrowse.Common;
 

@@ -1,7 +1,7 @@
 namespace QProductBrowse.Interfaces {
     using System.Collections.Generic;
 
-    using TorviLix;
+    using MagiQpdSrv;
 
     using QProductProperties;
 

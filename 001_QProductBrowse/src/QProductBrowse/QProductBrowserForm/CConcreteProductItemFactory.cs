@@ -3,7 +3,7 @@ using System.Threading;
 using QProductBrowse.Common;
 using QProductBrowse.Interfaces;
 using QProductBrowse.QProductBrowserForm.QProductBrowseThreading;
-using TorviLix;
+using MagiQpdSrv;
 
 namespace QProductBrowse.QProductBrowserForm
 {

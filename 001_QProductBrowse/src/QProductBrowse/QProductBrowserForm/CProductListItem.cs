@@ -10,7 +10,7 @@ using BrowserControlLib.Utils;
 using Qdraw = qdll_shape_3d_wrapper_fw40;
 using QProductBrowse.Interfaces;
 using System.IO;
-using TorviLix;
+using MagiQpdSrv;
 
 namespace QProductBrowse.QProductBrowserForm
 {
@@ -61,7 +61,7 @@ namespace QProductBrowse.QProductBrowserForm
 				else 
 				{
 					img = images.no_preview_available;
-					img = img.CreateResizedBitmap(imageSize.Width, imageSize.Height, Color.Transparent); 
+					img = ImageUtils.CreateResizedBitmap(img, imageSize.Width, imageSize.Height, Color.Transparent); 
 				}
 
                 return img;

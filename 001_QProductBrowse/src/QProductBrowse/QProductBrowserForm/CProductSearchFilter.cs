@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using TorviLix;
+using MagiQpdSrv;
 using System.Drawing;
 using QProductBrowse.Common;
+using CUnits = QProductBrowse.Common.CUnits;
 
 namespace QProductBrowse.QProductBrowserForm
 {

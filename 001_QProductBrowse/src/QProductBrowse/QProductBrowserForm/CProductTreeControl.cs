@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TorviLix;
+using MagiQpdSrv;
 using QProductBrowse.Common;
 using QProductBrowse.Interfaces;
 using QProductBrowse.QProductBrowserForm.QProductBrowseThreading;

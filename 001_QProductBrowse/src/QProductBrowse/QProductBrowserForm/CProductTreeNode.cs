@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using TorviLix;
+using MagiQpdSrv;
 using BrowserControlLib.Utils;
 using QProductBrowse.Properties;
 using QProductBrowse.Interfaces;

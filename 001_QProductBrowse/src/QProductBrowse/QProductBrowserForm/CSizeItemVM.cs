@@ -5,7 +5,7 @@ using System.Threading;
 using QProductBrowse.Interfaces;
 
 using BrowserControlLib.WPF.ViewModels;
-using TorviLix;
+using MagiQpdSrv;
 using QProductBrowse.QProductBrowserForm.QProductBrowseThreading;
 
 namespace QProductBrowse.QProductBrowserForm

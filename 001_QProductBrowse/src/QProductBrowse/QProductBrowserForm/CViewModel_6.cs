@@ -13,7 +13,7 @@ using BrowserControlLib;
 using BrowserControlLib.Utils;
 using BrowserControlLib.WPF.ViewModels;
 using MagiQpdSrv;
-using Qdraw;
+using qdll_shape_3d_wrapper_fw40;
 using QProductBrowse.Common;
 using QProductBrowse.Interfaces;
 using QProductBrowse.Properties;

@@ -9,6 +9,6 @@ namespace QProductBrowse.QProductBrowserForm {
         None = -1,
         Any=0,
         Round=1,
-        Rect=2
+        Rect=2, eDiameter, eWidthHeight
     }
 }

@@ -1,7 +1,7 @@
 namespace QProductBrowse.QProductBrowserForm {
     using System;
 
-    using TorviLix;
+    using MagiQpdSrv;
 
     using QProductBrowse.Interfaces;
 

@@ -1,5 +1,5 @@
 namespace QProductBrowse.QProductBrowserForm {
-    using TorviLix;
+    using MagiQpdSrv;
 
     /// <summary>
     /// Passes a whole batch of search items in one call.

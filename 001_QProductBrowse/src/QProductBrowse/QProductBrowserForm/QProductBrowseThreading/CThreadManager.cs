@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using MagiQpdSrv;
+using QProductBrowse.Common;
 
 namespace QProductBrowse.QProductBrowserForm.QProductBrowseThreading
 {

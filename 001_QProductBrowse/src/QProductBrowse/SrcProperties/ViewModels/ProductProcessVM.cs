@@ -397,7 +397,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
                         };
                         prData.TemplateName = "PipeComponent";
                         prData.InputValueChanged += new EventHandler(ProductProcessVM_InputValueChanged);
-                        prData.initProcess((int)m_processId, waterVol, specificPowerUnit, waterPV, noiseUnit, w10A);
+                        prData.initProcess((int)m_processId, waterVol, specificPowerUnit, waterPV, new BrowserControlLib.WPF.ViewModels.ProductDataInputValueVM { UnitLabel = noiseUnit }, w10A);
                         break;
                     case processId.prSteamFlow:
                         MagiQpdSrv.CUnits.getUnitLabel(processUnits.steamQvUnitId, ref flowUnit);
@@ -423,7 +423,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
                         };
                         prData.TemplateName = "PipeComponent";
                         prData.InputValueChanged += new EventHandler(ProductProcessVM_InputValueChanged);
-                        prData.initProcess((int)m_processId, stVol, specificPowerUnit, stPV, noiseUnit, sT10A);
+                        prData.initProcess((int)m_processId, stVol, specificPowerUnit, stPV, new BrowserControlLib.WPF.ViewModels.ProductDataInputValueVM { UnitLabel = noiseUnit }, sT10A);
                         break;
                 }
                 ProductData = prData;
