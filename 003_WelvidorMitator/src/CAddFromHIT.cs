@@ -100,6 +100,16 @@ namespace Welvidor.Mitator
         }
 
         //***************************
+        private bool getDataFromClipboard()
+        {
+            if (!Clipboard.ContainsText())
+                return false;
+
+            m_inputStream = generateStreamFromString(Clipboard.GetText());
+            return true;
+        }
+
+        //***************************
         private MemoryStream generateStreamFromString(string s)
         {
             // Encodes as UTF-16 little-endian with no byte order mark, so a reader must decode

@@ -15,6 +15,14 @@ namespace Welvidor.Mitator
     {
         public string SystemName;
     }
+    public class AirSystem : ProductSystem
+    {
+        public MechanicalSystem System;
+    }
+    public class PipeSystem : ProductSystem
+    {
+        public PipingSystem System;
+    }
     /// <summary>
     /// Orders pipe systems by display name using the culture-sensitive string.Compare, so list
     /// order follows the current culture.

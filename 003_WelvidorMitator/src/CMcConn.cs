@@ -6,6 +6,10 @@ using Welvidor.RevitCommonUtils;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using Autodesk.Revit.DB.Structure;
 
 namespace Welvidor.Mitator
 {
@@ -51,6 +55,59 @@ namespace Welvidor.Mitator
             m_templateFolder = assemblyFolder + "\\FamilyTemplates";
             m_ddqFilePath = assemblyFolder + "\\MagiQpd.ddq";
 
+            return true;
+        }
+
+        //*********************************
+        public bool createAndInstallFamily(UIDocument uiDoc, Autodesk.Revit.ApplicationServices.Application app, Stream inputStream)
+        {
+            XmlDocument familyXml = new XmlDocument();
+            using (StreamReader reader = new StreamReader(inputStream, Encoding.Unicode))
+                familyXml.LoadXml(reader.ReadToEnd());
+
+            setXmlValue(familyXml, "TemplateFolder", m_templateFolder);
+            setXmlValue(familyXml, "DDQ/Filename", m_ddqFilePath);
+
+            if (!installFamily(uiDoc, app, familyXml))
+                return false;
+
+            m_pluginStats.addInsertStats(uiDoc, familyXml.DocumentElement["QPDClass"]["Name"].InnerText, familyXml.DocumentElement["ProductID"].InnerText);
+            return true;
+        }
+
+        //*********************************
+        internal static void setXmlValue(XmlDocument xml, string path, string value)
+        {
+            XmlNode node = xml.DocumentElement;
+            foreach (string name in path.Split('/'))
+                node = node[name] ?? node.AppendChild(xml.CreateElement(name));
+            node.InnerText = value;
+        }
+
+        //*********************************
+        internal static bool installFamily(UIDocument uiDoc, Autodesk.Revit.ApplicationServices.Application app, XmlDocument familyXml)
+        {
+            // The family is made from the class template and named after the product, then loaded
+            // and placed in one transaction.
+            XmlElement root = familyXml.DocumentElement;
+            string familyFile = Path.Combine(Path.GetTempPath(), root["ProductID"].InnerText + ".rfa");
+
+            Document familyDoc = app.NewFamilyDocument(root["TemplateFolder"].InnerText + "\\" + root["QPDClass"]["Name"].InnerText + ".rft");
+            familyDoc.SaveAs(familyFile);
+            familyDoc.Close(false);
+
+            using (Transaction transaction = new Transaction(uiDoc.Document, "Add product"))
+            {
+                transaction.Start();
+                Family family;
+                if (!uiDoc.Document.LoadFamily(familyFile, out family))
+                    return false;
+                FamilySymbol symbol = (FamilySymbol)uiDoc.Document.GetElement(family.GetFamilySymbolIds().First());
+                symbol.Activate();
+                uiDoc.Document.Create.NewFamilyInstance(XYZ.Zero, symbol, StructuralType.NonStructural);
+                transaction.Commit();
+            }
+            StaticUtils.deleteDiskFile(familyFile);
             return true;
         }
 

@@ -13,6 +13,8 @@ using Welvidor;
 using Welvidor.RevitCommonUtils;
 using System.Collections.Generic;
 using System.IO.Packaging;
+using System.Linq;
+using System.Xml;
 
 namespace Welvidor.CaltaLio
 {
@@ -329,7 +331,47 @@ namespace Welvidor.CaltaLio
       }
     }
 
+    //
+    //	create family from family creator XML stream, place it in the document and record statistics
+    //
+    public Boolean createAndInstallFamily(UIDocument uiDoc, Autodesk.Revit.ApplicationServices.Application app, Stream xmlStream)
+    {
+      XmlDocument familyXml = new XmlDocument();
+      xmlStream.Position = 0;
+      familyXml.Load(xmlStream);
+      string productClass = familyXml.SelectSingleNode("//QPDClass/Name").InnerText;
+      string productID = familyXml.SelectSingleNode("//ProductID").InnerText;
 
+      Document familyDoc = app.NewFamilyDocument(familyXml.SelectSingleNode("//TemplateFolder").InnerText + "\\" + productClass + ".rft");
+      if (!installFamily(uiDoc, familyDoc, productID))
+        return false;
+      m_pluginStats.addInsertStats(uiDoc, productClass, productID);
+      return true;
+    }
+
+    //
+    //	save family document as <temp>\<name>.rfa, load it into the project and place one instance
+    //
+    public static Boolean installFamily(UIDocument uiDoc, Document familyDoc, string familyName)
+    {
+      string familyPath = StaticUtils.getTempPath() + "\\" + familyName + ".rfa";
+      Family family = null;
+
+      familyDoc.SaveAs(familyPath);
+      familyDoc.Close(false);
+      using (Transaction transaction = new Transaction(uiDoc.Document, "Place " + familyName))
+      {
+        transaction.Start();
+        if (!uiDoc.Document.LoadFamily(familyPath, out family))
+          return false;
+        FamilySymbol symbol = (FamilySymbol)uiDoc.Document.GetElement(family.GetFamilySymbolIds().First());
+        symbol.Activate();
+        uiDoc.Document.Create.NewFamilyInstance(XYZ.Zero, symbol, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+        transaction.Commit();
+      }
+      StaticUtils.deleteDiskFile(familyPath);
+      return true;
+    }
 
     public string sessionID()
     {

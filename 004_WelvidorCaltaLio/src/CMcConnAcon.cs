@@ -214,6 +214,26 @@ namespace Welvidor.CaltaLio
             return(true);
         }
 
+        // Imports the DXF into a new family, places it in the document and records statistics.
+        public bool createAndInstallFamily(Autodesk.Revit.UI.UIDocument uiDoc, Autodesk.Revit.ApplicationServices.Application app)
+        {
+            ElementId importId = null;
+            string familyName = Path.GetFileNameWithoutExtension(m_DxfFilePath);
+            Document familyDoc = app.NewFamilyDocument(m_templatePath + "\\Generic Model.rft");
+
+            using (Transaction transaction = new Transaction(familyDoc, "Import DXF"))
+            {
+                transaction.Start();
+                if (!familyDoc.Import(m_DxfFilePath, new DWGImportOptions(), null, out importId))
+                    return(false);
+                transaction.Commit();
+            }
+            if (!CMcConn.installFamily(uiDoc, familyDoc, familyName))
+                return(false);
+            m_pluginStats.addInsertStats(uiDoc, familyName, "");
+            return(true);
+        }
+
         public void Dispose()
 		{
 			Dispose(true);

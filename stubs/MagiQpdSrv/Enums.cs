@@ -6,7 +6,8 @@ namespace MagiQpdSrv
     {
         pcInvalid = 0,
         pcAirTerminal = 1001, pcDiffuser, pcAirValve, pcCeilingDiffuser, pcJetDiffuser, pcLinearDiffuser, pcPipePort,
-        pcDryCooler, pcRadiator, pcValveRegulator, pcDXCoolingCoil, pcCollector, pcAirHandlingUnit, FAN,
+        pcDryCooler, pcRadiator, pcValveRegulator, pcDXCoolingCoil, pcCollector, pcAirHandlingUnit, FAN, pcChilledBeam,
+        pcOutdoorSupplyAirDevice, pcOutdoorExhaustAirDevice, pcOtherDuctComponent,
         straightPipe = 2001, pipeBendout90DegPipe, pipeBendout60DegPipe, pipeBendout45DegPipe, pipeBendout22DegPipe,
         pipeBendout15DegPipe, pipeTaperPipe, pipeElbow90DegPipe, pipeElbow60DegPipe, pipeElbow45DegPipe, pipeElbow22DegPipe,
         pipeElbow15DegPipe, caddyPipe, capPipe, flangePipe, flangedBendPipe, flexiblePipe, returnBendPipe,
