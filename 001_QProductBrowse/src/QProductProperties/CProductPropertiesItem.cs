@@ -44,7 +44,7 @@ namespace QProductProperties
         owner
         { get; set; }
 
-        public QProductBrowse.Common.CProductProcessInfo
+        public virtual QProductBrowse.Common.CProductProcessInfo
         processInfo
         {
             get

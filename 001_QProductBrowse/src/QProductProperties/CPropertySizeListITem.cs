@@ -157,8 +157,7 @@ namespace QProductProperties
         }
 
         /// <summary>
-        /// The process members work as for a family item, on this size and a copy of its operation
-        /// points taken on first use.
+        /// The process members work as for a family item, on this size and its own operation points.
         /// </summary>
         private CProductPropertiesItem
         processProduct
@@ -166,17 +165,28 @@ namespace QProductProperties
             get
             {
                 if (m_processProduct == null)
-                {
-                    m_processProduct = new CSizeProcessProduct(productItem);
-                    m_processProduct.processInfo.copyProcessFrom(processInfo);
-                }
+                    m_processProduct = new CSizeProcessProduct(this);
                 return m_processProduct;
             }
         }
 
         private class CSizeProcessProduct : CProductPropertiesItem
         {
-            public CSizeProcessProduct(CProductSearchItem psi) : base(psi) { }
+            private CPropertySizeListITem m_size;
+
+            public CSizeProcessProduct(CPropertySizeListITem size) : base(size.productItem)
+            {
+                m_size = size;
+            }
+
+            public override QProductBrowse.Common.CProductProcessInfo
+            processInfo
+            {
+                get
+                {
+                    return m_size.processInfo;
+                }
+            }
         }
 
         private void
