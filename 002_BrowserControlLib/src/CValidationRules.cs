@@ -5,11 +5,11 @@ namespace BrowserControlLib
     /// </summary>
     public static class CValidationRules
     {
-        private static readonly char[] m_illegalSearchChars = { '|', ';' };
+        private static readonly char[] sm_illegalSearchChars = { '|', ';' };
 
         public static bool ContainsIllegalCharactersForSearchParams(string text)
         {
-            return text.IndexOfAny(m_illegalSearchChars) >= 0;
+            return text.IndexOfAny(sm_illegalSearchChars) >= 0;
         }
     }
 }

@@ -5,8 +5,9 @@ using Autodesk.Revit.UI;
 
 namespace Welvidor.CaltaLio
 {
-    //*********************************
-    // Web configurator: the selected product is made into a family and placed.
+    //
+    //	Web configurator: the selected product is made into a family and placed.
+    //
     [Transaction(TransactionMode.Manual)]
     [Regeneration(RegenerationOption.Manual)]
     public class CAddFromConfigurator : IExternalCommand
@@ -32,8 +33,9 @@ namespace Welvidor.CaltaLio
         }
     }
 
-    //*********************************
-    // DXF file chosen on this computer.
+    //
+    //	DXF file chosen on this computer.
+    //
     [Transaction(TransactionMode.Manual)]
     [Regeneration(RegenerationOption.Manual)]
     public class CAddFromDxfFile : IExternalCommand
@@ -52,8 +54,9 @@ namespace Welvidor.CaltaLio
         }
     }
 
-    //*********************************
-    // DXF file downloaded from a URL.
+    //
+    //	DXF file downloaded from a URL.
+    //
     [Transaction(TransactionMode.Manual)]
     [Regeneration(RegenerationOption.Manual)]
     public class CAddFromDxfUrl : IExternalCommand

@@ -16,9 +16,8 @@ namespace MagiQpdSrv
     {
         dataSourceIds m_src = dataSourceIds.wspLocal;
         partClassId[] m_pcs = new partClassId[0];
-        string m_market = "", m_appSymbol = "", m_errMsg = "";
+        string m_market = "", m_errMsg = "";
         int m_lng = 1512, m_err;
-        short m_qmdMaxVersion;
         CQpdDb m_userDb;
         List<KeyValuePair<searchCriteriaId, string>> m_filters = new List<KeyValuePair<searchCriteriaId, string>>();
         static CQpdDb s_selDb;
@@ -27,13 +26,13 @@ namespace MagiQpdSrv
         public void Dispose() { m_userDb = null; }
 
         //***************************************************************************** settings
-        public void setApplicationSymbol(string symbol) { m_appSymbol = symbol; }
+        public void setApplicationSymbol(string symbol) { }
         public void setDataSource(dataSourceIds src) { m_src = src; }
         public void setPcs(partClassId[] pcs) { m_pcs = pcs; }
         public void setPc(partClassId pc) { m_pcs = new[] { pc }; }
         public void setMarketArea(string code) { m_market = code ?? ""; }
         public void setDescriptionLng(int lngId) { m_lng = lngId; }
-        public void setQmodelMaxVersionId(short id) { m_qmdMaxVersion = id; }
+        public void setQmodelMaxVersionId(short id) { }
 
         public bool setUserDb(ref MemoryStream db) { return setUserDb(CQpdDb.load(db.ToArray(), "userdb.pdbx", DateTime.UtcNow)); }
         public bool setUserDb(string dbPath) { return File.Exists(dbPath) && setUserDb(CQpdDb.load(dbPath)); }

@@ -33,8 +33,9 @@ namespace MagiQpdSrv
     public enum processId
     {
         NONE = 0, general, generalVentilation, generalHeating, generalCooling, airSupply, airExhaust, PROCESS_AVERAGE,
-        AHU_AT_AIR_PROCESS_CALCULATION, SUPPLY_AIR, EXTRACT_AIR, prAirFlow, prSupplyAirFlow, prExtractAirFlow,
-        prExhaustAirFlow, prOutdoorAirFlow, prSupplyAirFlowPressurized, prDampedOutdoorAirFlow, prSmokeAirFlow,
+        AHU_AT_AIR_PROCESS_CALCULATION, SUPPLY_AIR = airSupply, EXTRACT_AIR = airExhaust, prAirFlow = 11,
+        prSupplyAirFlow = airSupply, prExtractAirFlow = airExhaust, prExhaustAirFlow = 14, prOutdoorAirFlow,
+        prSupplyAirFlowPressurized, prDampedOutdoorAirFlow, prSmokeAirFlow,
         prCollIntLo, prCollIntUp, prCollLengthA, prCollLengthB, prCollLengthC, prSteamFlow
     }
 

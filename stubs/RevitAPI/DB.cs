@@ -8,16 +8,16 @@ using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
 {
-    public enum ViewType { Undefined, FloorPlan, CeilingPlan, Elevation, ThreeD, Schedule, DrawingSheet, DraftingView, Legend, EngineeringPlan, AreaPlan, Section, Detail }
-    public enum BuiltInCategory { OST_GenericModel = -2000151, OST_MechanicalEquipment = -2001140, OST_DuctTerminal = -2008013 }
-    public enum BuiltInParameter { INVALID = -1, RBS_PIPE_FLUID_TEMPERATURE_PARAM = -1140217 }
-    public enum DisplayUnitType { DUT_UNDEFINED = -2, DUT_KELVIN = 0, DUT_CELSIUS = 1 }
-    public enum StorageType { None, Integer, Double, String, ElementId }
-    public enum DuctSystemType { UndefinedSystemType, SupplyAir, ReturnAir, ExhaustAir, OtherAir }
-    public enum PipeSystemType { UndefinedSystemType, SupplyHydronic, ReturnHydronic, DomesticHotWater, DomesticColdWater, Sanitary, OtherPipe }
+    public enum ViewType { FloorPlan, Elevation, Section }
+    public enum BuiltInCategory { OST_DuctTerminal = -2008013 }
+    public enum BuiltInParameter { }
+    public enum DisplayUnitType { DUT_CELSIUS = 1 }
+    public enum StorageType { None, Integer, Double }
+    public enum DuctSystemType { SupplyAir }
+    public enum PipeSystemType { SupplyHydronic, ReturnHydronic }
     public enum FlowDirectionType { Bidirectional, In, Out }
-    public enum Domain { DomainUndefined, DomainHvac, DomainElectrical, DomainPiping, DomainCableTrayConduit }
-    public enum TransactionStatus { Uninitialized, Started, Committed, RolledBack }
+    public enum Domain { DomainPiping }
+    public enum TransactionStatus { Started, Committed }
 
     public class ElementId
     {
@@ -58,13 +58,12 @@ namespace Autodesk.Revit.DB
         public Parameter(Element element, string name, BuiltInParameter id, object value)
         {
             Element = element; Definition = new Definition(name); Id = new ElementId((int)id); m_value = value;
-            StorageType = value is double ? StorageType.Double : value is int ? StorageType.Integer : value is string ? StorageType.String : StorageType.None;
+            StorageType = value is double ? StorageType.Double : value is int ? StorageType.Integer : StorageType.None;
         }
         public Element Element { get; private set; }
         public Definition Definition { get; private set; }
         public ElementId Id { get; private set; }
         public StorageType StorageType { get; private set; }
-        public bool HasValue { get { return m_value != null; } }
         public double AsDouble() { return StorageType == StorageType.Double ? (double)m_value : 0.0; }
         public int AsInteger() { return StorageType == StorageType.Integer ? (int)m_value : 0; }
         public string AsString() { return m_value as string; }
@@ -98,16 +97,6 @@ namespace Autodesk.Revit.DB
             foreach (Parameter p in Parameters) if (p.Id.IntegerValue == (int)parameterId) return p;
             return null;
         }
-
-        // Stand-in only: lets a run or test give an element parameters (double, int or string values).
-        public Parameter AddParameter(string name, object value) { return AddParameter(name, BuiltInParameter.INVALID, value); }
-        public Parameter AddParameter(BuiltInParameter id, object value) { return AddParameter(id.ToString(), id, value); }
-        private Parameter AddParameter(string name, BuiltInParameter id, object value)
-        {
-            Parameter p = new Parameter(this, name, id, value);
-            Parameters.Insert(p);
-            return p;
-        }
     }
 
     //*** sets and their iterators
@@ -128,8 +117,6 @@ namespace Autodesk.Revit.DB
     public class APISet<T> : IEnumerable
     {
         protected readonly List<T> m_items = new List<T>();
-        public int Size { get { return m_items.Count; } }
-        public bool IsEmpty { get { return m_items.Count == 0; } }
         public bool Insert(T item) { if (m_items.Contains(item)) return false; m_items.Add(item); return true; }
         public IEnumerator GetEnumerator() { return m_items.GetEnumerator(); }
     }
@@ -173,13 +160,11 @@ namespace Autodesk.Revit.DB
     public class FamilySymbol : Element
     {
         public Family Family { get; internal set; }
-        public bool IsActive { get; private set; }
-        public void Activate() { IsActive = true; }
+        public void Activate() { }
     }
 
     public class FamilyInstance : Element
     {
-        public FamilyInstance() { Category = new Category(BuiltInCategory.OST_GenericModel); }
         public FamilySymbol Symbol { get; set; }
         public MEPModel MEPModel { get; set; } = new MEPModel();
     }
@@ -219,7 +204,6 @@ namespace Autodesk.Revit.DB
     public class Document
     {
         private int m_nextId = 1;
-        internal Transaction m_transaction;
 
         public Document(ApplicationServices.Application application)
         {
@@ -250,15 +234,8 @@ namespace Autodesk.Revit.DB
 
         public Element GetElement(ElementId id) { return Elements.Find(e => e.Id.Equals(id)); }
 
-        internal void CheckModifiable()
-        {
-            if (m_transaction == null)
-                throw new Exceptions.InvalidOperationException("Modifying is forbidden because the document has no open transaction.");
-        }
-
         public bool LoadFamily(string filename, out Family family)
         {
-            CheckModifiable();
             family = null;
             if (!File.Exists(filename))
                 return false;
@@ -274,7 +251,6 @@ namespace Autodesk.Revit.DB
 
         public bool Import(string file, DWGImportOptions options, View view, out ElementId elementId)
         {
-            CheckModifiable();
             elementId = ElementId.InvalidElementId;
             if (!File.Exists(file))
                 return false;
@@ -294,46 +270,10 @@ namespace Autodesk.Revit.DB
 
     public class Transaction : IDisposable
     {
-        private readonly Document m_document;
-        private int[] m_counts;
-
-        public Transaction(Document document, string name) { m_document = document; Name = name; }
-        public string Name { get; private set; }
-        public TransactionStatus GetStatus() { return m_status; }
-        private TransactionStatus m_status = TransactionStatus.Uninitialized;
-
-        public TransactionStatus Start()
-        {
-            if (m_document.m_transaction != null)
-                throw new Exceptions.InvalidOperationException("Another transaction is already open in the document.");
-            m_document.m_transaction = this;
-            m_counts = new[] { m_document.Elements.Count, m_document.LoadedFamilies.Count, m_document.PlacedInstances.Count, m_document.ImportedFiles.Count };
-            return m_status = TransactionStatus.Started;
-        }
-
-        public TransactionStatus Commit() { return End(TransactionStatus.Committed); }
-
-        public TransactionStatus RollBack()
-        {
-            if (m_status == TransactionStatus.Started)
-            {
-                m_document.Elements.RemoveRange(m_counts[0], m_document.Elements.Count - m_counts[0]);
-                m_document.LoadedFamilies.RemoveRange(m_counts[1], m_document.LoadedFamilies.Count - m_counts[1]);
-                m_document.PlacedInstances.RemoveRange(m_counts[2], m_document.PlacedInstances.Count - m_counts[2]);
-                m_document.ImportedFiles.RemoveRange(m_counts[3], m_document.ImportedFiles.Count - m_counts[3]);
-            }
-            return End(TransactionStatus.RolledBack);
-        }
-
-        private TransactionStatus End(TransactionStatus status)
-        {
-            if (m_status != TransactionStatus.Started)
-                throw new Exceptions.InvalidOperationException("The transaction has not been started.");
-            m_document.m_transaction = null;
-            return m_status = status;
-        }
-
-        public void Dispose() { if (m_status == TransactionStatus.Started) RollBack(); }
+        public Transaction(Document document, string name) { }
+        public TransactionStatus Start() { return TransactionStatus.Started; }
+        public TransactionStatus Commit() { return TransactionStatus.Committed; }
+        public void Dispose() { }
     }
 }
 
@@ -355,7 +295,7 @@ namespace Autodesk.Revit.DB.Plumbing
 
 namespace Autodesk.Revit.DB.Structure
 {
-    public enum StructuralType { NonStructural, Beam, Brace, Column, Footing, UnknownFraming }
+    public enum StructuralType { NonStructural }
 }
 
 namespace Autodesk.Revit.Creation
@@ -367,9 +307,6 @@ namespace Autodesk.Revit.Creation
 
         public DB.FamilyInstance NewFamilyInstance(DB.XYZ location, DB.FamilySymbol symbol, StructuralType structuralType)
         {
-            m_document.CheckModifiable();
-            if (!symbol.IsActive)
-                throw new Exceptions.ArgumentException("The symbol is not active.");
             DB.FamilyInstance instance = new DB.FamilyInstance { Name = symbol.Name, Symbol = symbol };
             m_document.AddElement(instance);
             m_document.PlacedInstances.Add(instance);

@@ -7,8 +7,8 @@ using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.Attributes
 {
-    public enum TransactionMode { Automatic, Manual, ReadOnly }
-    public enum RegenerationOption { Automatic, Manual }
+    public enum TransactionMode { Manual }
+    public enum RegenerationOption { Manual }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute
@@ -28,17 +28,9 @@ namespace Autodesk.Revit.Attributes
 namespace Autodesk.Revit.Exceptions
 {
     // Host exceptions are distinct from System's of the same name.
-    public class ApplicationException : System.Exception
-    {
-        public ApplicationException(string message) : base(message) { }
-    }
-    public class ArgumentException : ApplicationException
+    public class ArgumentException : System.Exception
     {
         public ArgumentException(string message) : base(message) { }
-    }
-    public class InvalidOperationException : ApplicationException
-    {
-        public InvalidOperationException(string message) : base(message) { }
     }
 }
 
@@ -63,7 +55,7 @@ namespace Autodesk.Revit.ApplicationServices
 
 namespace Autodesk.Revit.UI
 {
-    public enum Result { Failed = -1, Succeeded = 0, Cancelled = 1 }
+    public enum Result { Failed = -1, Succeeded = 0 }
 
     public interface IExternalApplication
     {
@@ -144,10 +136,8 @@ namespace Autodesk.Revit.UI
     {
         public PushButtonData(string name, string text, string assemblyName, string className) : base(name, text)
         {
-            AssemblyName = assemblyName;
             ClassName = className;
         }
-        public string AssemblyName { get; set; }
         public string ClassName { get; set; }
     }
 
@@ -167,7 +157,7 @@ namespace Autodesk.Revit.UI
         internal static RibbonItem Create(RibbonItemData data)
         {
             PushButtonData push = data as PushButtonData;
-            RibbonItem item = push != null ? new PushButton { AssemblyName = push.AssemblyName, ClassName = push.ClassName }
+            RibbonItem item = push != null ? new PushButton { ClassName = push.ClassName }
                             : data is PulldownButtonData ? new PulldownButton() : new RibbonItem();
             item.Name = data.Name;
             item.ItemText = data.Text;
@@ -183,7 +173,6 @@ namespace Autodesk.Revit.UI
 
     public class PushButton : RibbonButton
     {
-        public string AssemblyName { get; set; }
         public string ClassName { get; set; }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for the 3D renderer (qdll_shape_3d_wrapper_fw40): it holds no geometry and draws nothing, so
-// callers take their 'no geometry' paths. CQmdControl hosts no 3D view but keeps the control it was given.
+// callers take their 'no geometry' paths. CQmdControl hosts no 3D view.
 using System;
 using System.IO;
 using System.Windows.Forms;
@@ -18,9 +18,7 @@ namespace qdll_shape_3d_wrapper_fw40
 
     public class CQmdControl
     {
-        protected Control m_host;
-
-        public CQmdControl(Control host) { m_host = host; }
+        public CQmdControl(Control host) { }
         public void viewModel(C3dGeometry geom, bool resetView) { }
         public void zoom(float factor) { }
         public virtual void reset() { }

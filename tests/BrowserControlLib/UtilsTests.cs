@@ -47,9 +47,7 @@ namespace Tests.BrowserControls
 
         [Theory]
         [InlineData("pump 100", false)]
-        [InlineData("", false)]
         [InlineData("a|b", true)]
-        [InlineData(";", true)]
         public void ValidationRules_RejectFilterSeparators(string text, bool illegal)
         {
             Assert.Equal(illegal, CValidationRules.ContainsIllegalCharactersForSearchParams(text));

@@ -122,6 +122,11 @@ namespace Tests.ProductBrowse
             ps.getFiltersAsText(ref text);
             Assert.Equal(new[] { "scAttributes=1|Steel", "scInstallationType=C", "scConnectionSize=1|0|1.0|125|0", "scIsAdjustable=1",
                 "scAirFlow=10|35", "scAirPressureDrop=20|0|50", "scAirEmission=40|30" }, text.Split('\n'));
+
+            // The criterion shows the unit its value is sent in.
+            QProductBrowse.Common.CUnits.current.liqDpUnitId = unitId.uniBar;
+            try { Assert.Equal("bar", new CSearchProperty(ePropertyTypes.LiquidDpRange).DisplayUnit); }
+            finally { QProductBrowse.Common.CUnits.current.liqDpUnitId = unitId.uniKPa; }
         }
 
         [Fact]

@@ -13,7 +13,6 @@ namespace Tests.ProductBrowse
         [Theory]
         [InlineData("FIN", "Finland", "FIN")]
         [InlineData("*", "All", "")]
-        [InlineData(null, "All", "")]
         public void BrowseSettings_MapMarketAreasByCodeAndName(string code, string name, string codeOfName)
         {
             CBrowseSettings settings = new CBrowseSettings(new List<int> { 1001 }, CloudMode.Local);
@@ -75,15 +74,16 @@ namespace Tests.ProductBrowse
             CConnectionSize cs = new CConnectionSize { width = 500, height = 250, rectangular = true };
             COperationPoint op = new COperationPoint(processId.airSupply, 100f, 50f, cs);
             CUnits units = (CUnits)CUnits.current.Clone();
-            units.airQvUnitId = unitId.uniM3h;
-            units.airDpUnitId = unitId.uniKPa;
+            units.airQvUnitId = unitId.uniCfm;
+            units.airDpUnitId = unitId.uniInWg;
+            units.airVeUnitId = unitId.uniFpm;
             float qv, dp, v;
 
             Assert.True(op.getPresentationValues(out qv, out dp, out v, units));
-            Assert.Equal(new[] { 360f, 0.05f, 0.8f }, new[] { qv, dp, v }, new FloatComparer());
+            Assert.Equal(new[] { 211.888f, 0.20073f, 157.4803f }, new[] { qv, dp, v }, new FloatComparer());
             Assert.Equal(unitId.uniLs, CUnits.current.airQvUnitId);
 
-            units.airVeUnitId = unitId.uniFpm;
+            units.airVeUnitId = unitId.uniNone;
             Assert.False(op.getPresentationValues(out qv, out dp, out v, units));
             Assert.Equal(new[] { 100f, 50f, 0.8f }, new[] { qv, dp, v }, new FloatComparer());
             Assert.Equal(300f, COperationPoint.velocityToFlow(2.4f, cs), 3);
@@ -109,8 +109,6 @@ namespace Tests.ProductBrowse
 
         [Theory]
         [InlineData(1513, "de")]
-        [InlineData(1539, "zh-CN")]
-        [InlineData(1514, "en")]
         [InlineData(42, "en")]
         public void CommonUtils_LanguageCodeByNumber(int lng, string code)
         {

@@ -14,7 +14,9 @@ namespace QProductBrowse.Common
         private static readonly Dictionary<unitId, Tuple<double, int>> sm_units = new Dictionary<unitId, Tuple<double, int>>
         {
             { unitId.uniLs, Tuple.Create(1.0, 1) }, { unitId.uniM3h, Tuple.Create(1 / 3.6, 0) }, { unitId.uniM3s, Tuple.Create(1000.0, 3) },
-            { unitId.uniPa, Tuple.Create(1.0, 0) }, { unitId.uniKPa, Tuple.Create(1000.0, 2) }, { unitId.uniMs, Tuple.Create(1.0, 2) }
+            { unitId.uniLmin, Tuple.Create(1 / 60.0, 1) }, { unitId.uniLh, Tuple.Create(1 / 3600.0, 0) }, { unitId.uniCfm, Tuple.Create(0.4719474, 0) },
+            { unitId.uniPa, Tuple.Create(1.0, 0) }, { unitId.uniKPa, Tuple.Create(1000.0, 2) }, { unitId.uniBar, Tuple.Create(100000.0, 4) },
+            { unitId.uniInWg, Tuple.Create(249.089, 3) }, { unitId.uniMs, Tuple.Create(1.0, 2) }, { unitId.uniFpm, Tuple.Create(0.00508, 0) }
         };
         private static readonly CUnits sm_current = new CUnits();
 

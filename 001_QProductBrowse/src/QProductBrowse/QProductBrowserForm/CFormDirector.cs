@@ -276,6 +276,9 @@ namespace QProductBrowse.QProductBrowserForm
 
     public void handleMarketAreaChange()
     {
+      if (m_selfChange)
+        return;
+
       String ms = m_settings.marketAreaCodeByName(m_frmBrowser.MarketAreaControl.SelectedItem as String);
       m_settings.marketArea = ms;
       settingsUpdated.Invoke();
@@ -428,7 +431,7 @@ namespace QProductBrowse.QProductBrowserForm
       }
 
       // Requires at least one part class id in the settings.
-      m_frmBrowser.partClassControl.SelectedItem = m_settings.partClassIds[0];
+      m_frmBrowser.partClassControl.SelectedItem = (partClassId)m_settings.partClassIds[0];
       m_frmBrowser.partClassControl.TopIndex = m_frmBrowser.partClassControl.SelectedIndex;
 
       m_frmBrowser.MarketAreaControl.DataSource = m_settings.marketAreaNames;

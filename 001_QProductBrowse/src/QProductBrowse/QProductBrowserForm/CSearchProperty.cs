@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using QProductBrowse.Common;
 using QProductBrowse.Properties;
 using SharedMethods;
 
@@ -38,14 +39,15 @@ namespace QProductBrowse.QProductBrowserForm
 		{
 			get
 			{
+				string label = "";
 				switch (PropertyType)
 				{
-					case ePropertyTypes.AirFlow:
-					case ePropertyTypes.LiquidFlow:			return Units.Units_LiterPerSecond_Short;
-					case ePropertyTypes.AirDpRange:			return Units.Units_Pascal_Short;
-					case ePropertyTypes.LiquidDpRange:		return Units.Units_KiloPascal_Short;
+					case ePropertyTypes.AirFlow:			MagiQpdSrv.CUnits.getUnitLabel(CUnits.current.airQvUnitId, ref label); return label;
+					case ePropertyTypes.LiquidFlow:			MagiQpdSrv.CUnits.getUnitLabel(CUnits.current.liqQvUnitId, ref label); return label;
+					case ePropertyTypes.AirDpRange:			MagiQpdSrv.CUnits.getUnitLabel(CUnits.current.airDpUnitId, ref label); return label;
+					case ePropertyTypes.LiquidDpRange:		MagiQpdSrv.CUnits.getUnitLabel(CUnits.current.liqDpUnitId, ref label); return label;
 					case ePropertyTypes.AirMaxSoundLevel:	return Units.Units_LpA_Short;
-					default:								return "";
+					default:								return label;
 				}
 			}
 		}

@@ -9,6 +9,8 @@ namespace QProductBrowse.QProductBrowserForm {
         None = -1,
         Any=0,
         Round=1,
-        Rect=2, eDiameter, eWidthHeight
+        Rect=2,
+        eDiameter,
+        eWidthHeight
     }
 }

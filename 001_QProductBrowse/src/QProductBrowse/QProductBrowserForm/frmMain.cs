@@ -294,7 +294,7 @@ namespace QProductBrowse.QProductBrowserForm
 
         private void m_lstMAreaFilter_SelectedIndexChanged(object sender, EventArgs e)
         {
-
+            m_formDirector.handleMarketAreaChange();
         }
 
         /// <summary>
