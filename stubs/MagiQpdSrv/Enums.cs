@@ -33,10 +33,11 @@ namespace MagiQpdSrv
     public enum processId
     {
         NONE = 0, general, generalVentilation, generalHeating, generalCooling, airSupply, airExhaust, PROCESS_AVERAGE,
-        AHU_AT_AIR_PROCESS_CALCULATION, SUPPLY_AIR = airSupply, EXTRACT_AIR = airExhaust, prAirFlow = 11,
-        prSupplyAirFlow = airSupply, prExtractAirFlow = airExhaust, prExhaustAirFlow = 14, prOutdoorAirFlow,
+        AHU_AT_AIR_PROCESS_CALCULATION, prAirFlow, prExhaustAirFlow, prOutdoorAirFlow,
         prSupplyAirFlowPressurized, prDampedOutdoorAirFlow, prSmokeAirFlow,
-        prCollIntLo, prCollIntUp, prCollLengthA, prCollLengthB, prCollLengthC, prSteamFlow
+        prCollIntLo, prCollIntUp, prCollLengthA, prCollLengthB, prCollLengthC, prSteamFlow,
+        // One AHU process under the names its callers use.
+        SUPPLY_AIR = airSupply, EXTRACT_AIR = airExhaust, prSupplyAirFlow = airSupply, prExtractAirFlow = airExhaust
     }
 
     /// Model units: mm, l/s, Pa, m/s, dB, W, °C, kg/s, l.

@@ -39,16 +39,19 @@ namespace QProductBrowse.QProductBrowserForm
 		{
 			get
 			{
-				string label = "";
+				MagiQpdSrv.unitId unit;
 				switch (PropertyType)
 				{
-					case ePropertyTypes.AirFlow:			MagiQpdSrv.CUnits.getUnitLabel(CUnits.current.airQvUnitId, ref label); return label;
-					case ePropertyTypes.LiquidFlow:			MagiQpdSrv.CUnits.getUnitLabel(CUnits.current.liqQvUnitId, ref label); return label;
-					case ePropertyTypes.AirDpRange:			MagiQpdSrv.CUnits.getUnitLabel(CUnits.current.airDpUnitId, ref label); return label;
-					case ePropertyTypes.LiquidDpRange:		MagiQpdSrv.CUnits.getUnitLabel(CUnits.current.liqDpUnitId, ref label); return label;
+					case ePropertyTypes.AirFlow:			unit = CUnits.current.airQvUnitId; break;
+					case ePropertyTypes.LiquidFlow:			unit = CUnits.current.liqQvUnitId; break;
+					case ePropertyTypes.AirDpRange:			unit = CUnits.current.airDpUnitId; break;
+					case ePropertyTypes.LiquidDpRange:		unit = CUnits.current.liqDpUnitId; break;
 					case ePropertyTypes.AirMaxSoundLevel:	return Units.Units_LpA_Short;
-					default:								return label;
+					default:								return "";
 				}
+				string label = "";
+				MagiQpdSrv.CUnits.getUnitLabel(unit, ref label);
+				return label;
 			}
 		}
 	}
