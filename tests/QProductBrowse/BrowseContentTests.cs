@@ -11,6 +11,7 @@ using QProductBrowse;
 using QProductBrowse.Common;
 using QProductBrowse.QProductBrowserForm;
 using QProductBrowse.QProductBrowserForm.QProductBrowseThreading;
+using QProductProperties;
 using Xunit;
 
 namespace Tests.ProductBrowse
@@ -110,6 +111,7 @@ namespace Tests.ProductBrowse
         {
             CProductSearchFilter filter = new CProductSearchFilter();
             filter.attributeFilter[1] = "Steel";
+            filter.attributeFilter[2] = "";
             filter.installation = InstallationTypes.Ceiling;
             filter.connectionSize = new Size(0, 125);
             filter.isAdjustable = true;
@@ -127,6 +129,56 @@ namespace Tests.ProductBrowse
             QProductBrowse.Common.CUnits.current.liqDpUnitId = unitId.uniBar;
             try { Assert.Equal("bar", new CSearchProperty(ePropertyTypes.LiquidDpRange).DisplayUnit); }
             finally { QProductBrowse.Common.CUnits.current.liqDpUnitId = unitId.uniKPa; }
+        }
+
+        [Fact]
+        public void Show_FirstUseWithoutLocalFolderSearchesTheCloud()
+        {
+            useContent("acme.pdbx", Acme);
+            string savedWeb = "";
+            QpdSrv.getWebAddress(ref savedWeb);
+            FieldInfo settingsField = typeof(CQproductBrowser).GetField("m_settings", BindingFlags.NonPublic | BindingFlags.Static);
+            object savedSettings = settingsField.GetValue(null);
+            CProductSearch ps = CProductSearchManager.instance.productSearcher;
+            try
+            {
+                QpdSrv.setContentFolder("");
+                // The dialog itself needs WPF and stops the call here.
+                Assert.ThrowsAny<Exception>(() => CQproductBrowser.show(new CBrowseSettings(new List<int> { 1001 }, CloudMode.Local) { webFolder = m_folder }));
+                CProductSearchItem[] dbs = new CProductSearchItem[0];
+                ps.getManufacturerNodes(ref dbs);
+                Assert.Equal(new[] { "Acme" }, dbs.Select(i => i.desc));
+            }
+            finally
+            {
+                QpdSrv.setWebAddress(savedWeb);
+                settingsField.SetValue(null, savedSettings);
+                CQproductBrowser.unRegisterProductSearcher(ps);
+                CQproductBrowser.registerProductSearcher(ps);
+            }
+        }
+
+        [Fact]
+        public void PropertyItems_NeedTheUserDatabaseAndCopySizeItems()
+        {
+            useContent("acme.pdbx", Acme);
+            CProductSearch ps = CProductSearchManager.instance.productSearcher;
+            try
+            {
+                ProductPropertiesConf missing = new ProductPropertiesConf(Path.Combine(m_folder, "missing.pdbx"), partClassId.pcAirTerminal, 0);
+                Assert.False(CProductProperties.sizeProperties(null, missing, "ACD", "ACD-100", null));
+
+                new ProductPropertiesConf(Path.Combine(m_folder, "acme.pdbx"), partClassId.pcAirTerminal, 0).applyTo(ps);
+                CProductPropertiesItem size = CProductPropertiesItemFactory.createItem(partClassId.pcAirTerminal, "ACD", "ACD-100", null, null);
+                CProductPropertiesItem copy = CProductPropertiesItemFactory.createItem(partClassId.pcAirTerminal, "ACD", "ACD-125", null, null);
+                copy.copyFrom(size);
+                Assert.Equal("ACD-100", copy.productItem.code);
+            }
+            finally
+            {
+                CQproductBrowser.unRegisterProductSearcher(ps);
+                CQproductBrowser.registerProductSearcher(ps);
+            }
         }
 
         [Fact]
@@ -219,6 +271,8 @@ namespace Tests.ProductBrowse
             CCategorizedProductTreeControl tree = new CCategorizedProductTreeControl(tv);
             foreach (CProductSearchItem db in dbs)
                 CQproductBrowser.prItemFactory.createProductBrowseItem(partClassId.PC_JET_TERMINAL, db, bi => { bi.draft = true; tree.addNode(bi); });
+            tv.Nodes.Add("Empty group 1");
+            tv.Nodes.Add("Empty group 2");
             tree.sort();
 
             Assert.Equal(new[] { "Generic products ", "Manufacturer products ", "Standard products " }, texts(tv.Nodes));

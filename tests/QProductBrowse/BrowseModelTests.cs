@@ -105,6 +105,7 @@ namespace Tests.ProductBrowse
             copy.copyFrom(info);
             Assert.NotSame(supply, copy[processId.airSupply]);
             Assert.Equal(30f, copy[processId.airSupply].qv_ls);
+            Assert.Equal(0.5f, copy[processId.airSupply].adjustment);
         }
 
         [Theory]

@@ -56,10 +56,11 @@ namespace QProductBrowse
                 MemoryStream imdata = new MemoryStream();
                 Size imSz = new Size(800, 800);
                 // The wireframe snapshot is rendered from the rear at 800x800 after the
-                // interactive view has been set, so it does not change the front or isometric view
-                // shown.
+                // interactive view has been set, and the view mode is set back, so it does not change
+                // the front or isometric view shown.
                 m_pGeom.setViewMode(viewMode.vmRear);
                 if (m_pGeom.drawPng(ref imdata, (short)imSz.Width, (short)imSz.Height)) m_control.wireFrameImage = Image.FromStream(imdata);
+                m_pGeom.setViewMode(vmode);
             }
             else
             {

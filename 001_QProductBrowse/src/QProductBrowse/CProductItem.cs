@@ -113,7 +113,8 @@ namespace QProductBrowse
     public int CompareTo(object obj)
     {
       // Rules are tried in order, and the first rule both names satisfy decides. Result: this
-      // minus the other, so ascending. Example: "12" against "7" gives 5.
+      // minus the other (its sign for plain numbers), so ascending. Example: "DN20" against
+      // "DN15" gives 5.
       if (!(obj is CSizeItem))
         return -1;
       CSizeItem si = obj as CSizeItem;
@@ -124,7 +125,7 @@ namespace QProductBrowse
       bool dbParsed1 = double.TryParse(nm1, out d1);
       bool dbParsed2 = double.TryParse(nm2, out d2);
       if (dbParsed1 && dbParsed2)
-        return (int)(d2 - d1);
+        return d2.CompareTo(d1);
       // 2) DNXXXX 
       string pat = @"(DN\d+)";
       Match m1 = Regex.Match(nm1, pat);

@@ -29,13 +29,13 @@ namespace QProductBrowse
             CProductSearchManager.instance.activeFilter = null;
             CProductSearchManager.instance.commonFilter = m_settings.contentFilter;
 
-            // Registering also pushes data source, part classes, market area and language into the
-            // searcher, so m_settings must be assigned before this call.
-            registerProductSearcher(CProductSearchManager.instance.productSearcher);
-
             // initSrv may fill in localFolder, webFolder and cloudMode on the caller's settings
             // object.
             initSrv();
+
+            // Registering also pushes data source, part classes, market area and language into the
+            // searcher, so m_settings must be assigned and initSrv done before this call.
+            registerProductSearcher(CProductSearchManager.instance.productSearcher);
 
             IBrowserDialog browser = CBrowserDialogFactory.createBrowserDialog();
             // Each settings change from the dialog refreshes every registered searcher.

@@ -29,7 +29,8 @@ namespace QProductProperties
       // instead of the error box.
       if (string.IsNullOrEmpty(familyId))
         throw new ArgumentException("Family ID must be given", familyId);
-      initPs(conf);
+      if (!initPs(conf))
+        return false;
       CProductPropertiesItem ppi = CProductPropertiesItemFactory.createItem(conf.pcId, familyId, sizeId, conSize, prInfo);
       // sizeId and conSize change only when the user confirms a size. Any exception in the dialog
       // is logged and reported, and false is returned. The UI culture is restored in every case.
@@ -55,7 +56,8 @@ namespace QProductProperties
     {
       if (string.IsNullOrEmpty(sizeId))
         throw new ArgumentException("Size ID must be given", sizeId);
-      initPs(conf);
+      if (!initPs(conf))
+        return false;
       CProductPropertiesItem ppi = CProductPropertiesItemFactory.createItem(conf.pcId, familyId, sizeId, conSize, CProcessInfo.empty);
       return showSizeProperties(owner, ppi, conf.pcId, sizeId, hideDiagram);
     }
@@ -65,7 +67,8 @@ namespace QProductProperties
     {
       if (string.IsNullOrEmpty(sizeId))
         throw new ArgumentException("Size ID must be given", sizeId);
-      initPs(conf);
+      if (!initPs(conf))
+        return false;
       CProductPropertiesItem ppi = CProductPropertiesItemFactory.createItem(conf.pcId, familyId, sizeId, conSize, prInfo);
       return showSizeProperties(owner, ppi, conf.pcId, sizeId, hideDiagram);
     }
@@ -77,7 +80,8 @@ namespace QProductProperties
       // alone is shown.
       if (string.IsNullOrEmpty(familyId) && string.IsNullOrEmpty(sizeId))
         throw new ArgumentException("Family or Size ID must be given");
-      initPs(conf);
+      if (!initPs(conf))
+        return false;
       CProductPropertiesItem ppi = CProductPropertiesItemFactory.createItem(conf.pcId, familyId, sizeId, conSize, prInfo);
       try
       {
@@ -127,9 +131,10 @@ namespace QProductProperties
         if (hideDiagram)
           f.showDiagram = false;
         CProductPropertiesSizesForm sizeF = f as CProductPropertiesSizesForm;
-        if (sizeF.init(ppi, allowSizeChange) && sizeF.ShowDialog() == DialogResult.OK)
+        if (sizeF.init(ppi, allowSizeChange) && sizeF.ShowDialog(owner) == DialogResult.OK)
         {
           CProductSearchItem psi = sizeF.selectedSize.productItem;
+          sizeF.Dispose();
           sizeId = psi.productId();
           // conSize is filled through ref, so it must exist before the call.
           if (conSize == null)
@@ -138,7 +143,10 @@ namespace QProductProperties
           return true;
         }
         else
+        {
+          sizeF.Dispose();
           return false;
+        }
       }
       else
       {// No sizes and no selection to make
@@ -151,6 +159,7 @@ namespace QProductProperties
           f.ShowDialog(owner);
         else
           return false;
+        f.Dispose();
         return true;
       }
     }
@@ -164,18 +173,19 @@ namespace QProductProperties
         f.showDiagram = false;
       // Returns true once the form was shown, whatever the dialog result.
       if (f.init(ppi))
-        f.ShowDialog();
+        f.ShowDialog(owner);
       else
         return false;
+      f.Dispose();
       return true;
     }
 
     //--------------------------------------------------------------------------
-    private static void initPs(ProductPropertiesConf conf)
+    private static bool initPs(ProductPropertiesConf conf)
     {
       CProductSearch ps = CProductSearchManager.instance.productSearcher;
       ps.setDescriptionLng((int)QpdSrv.defaultUILanguage());
-      conf.applyTo(ps);
+      return conf.applyTo(ps);
     }
     //--------------------------------------------------------------------------
     private static void setLng()

@@ -54,7 +54,6 @@ namespace QProductProperties
                 if( ahuCalculator.drawTechDiagramPng(ref diagram, ref mStream, sysId, (short)diagramSize.Width, (short)diagramSize.Height) )
                 {
                     diagramPng = Image.FromStream(mStream);
-                    mStream.Close();
                     return true;
                 }
             }
@@ -87,7 +86,6 @@ namespace QProductProperties
                 if( ahuCalculator.drawSoundSpectrumPng(ref mStream, sysId, 0xff, 0, 0, (short)soundSize.Width, (short)soundSize.Height) )
                 {
                     soundPng = Image.FromStream(mStream);
-                    mStream.Close();
                     return true;
                 }
             }

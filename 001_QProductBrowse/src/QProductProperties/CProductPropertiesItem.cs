@@ -137,7 +137,9 @@ namespace QProductProperties
             {
                 CProductPropertiesItem ppi = pi as CProductPropertiesItem;
                 m_sizeItems = new List<CPropertySizeListITem>();
-                m_sizeItems.AddRange(ppi.sizeItems);
+                // A size item has no size list of its own.
+                if(ppi.sizeItems != null)
+                    m_sizeItems.AddRange(ppi.sizeItems);
             }
         }
 
@@ -176,7 +178,6 @@ namespace QProductProperties
                 if(flowProd.drawTechDiagramPng(ref diagram, ref mStream, process, (short)diagramSize.Width, (short)diagramSize.Height))
                 {
                     diagramPng = Image.FromStream(mStream);
-                    mStream.Close();
                     return true;
                 }
             }
@@ -188,7 +189,6 @@ namespace QProductProperties
                 if(pCalc.drawTechDiagramPng(ref diagram, ref mStream, (short)diagramSize.Width, (short)diagramSize.Height) )
                 {
                     diagramPng = Image.FromStream(mStream);
-                    mStream.Close();
                     return true;
                 }
                     
@@ -203,7 +203,6 @@ namespace QProductProperties
                 if(rCalc.drawPowerDiagramPng(ref diagram, ref mStream, 30, 50, (short)diagramSize.Width, (short)diagramSize.Height))
                 {
                     diagramPng = Image.FromStream(mStream);
-                    mStream.Close();
                     return true;
                 }
             }
@@ -226,7 +225,6 @@ namespace QProductProperties
                 if(flowProd.drawSoundSpectrumPng(ref mStream, process, 0xff, 0, 0, (short)soundSize.Width, (short)soundSize.Height))
                 {
                     soundPng = Image.FromStream(mStream);
-                    mStream.Close();
                     return true;
                 }
             }
@@ -240,6 +238,7 @@ namespace QProductProperties
             Image diagImg;
             if(getTechDiagram(process, out diag, out diagImg, diagramSize))
             {
+                diagImg.Dispose();
                 if( !diag.isPixelInsideDiagram(x, y) )
                     return;
                 float fltQ = diag.xPixelToReal(x);
@@ -274,7 +273,9 @@ namespace QProductProperties
                             }
                         }
                         // Velocity-modelled products plot velocity on the x axis, so it is turned
-                        // into flow using the connection size before the sound calculation.
+                        // into flow using the connection size; sound is looked up by the plotted
+                        // value, as the curves use it.
+                        float fltX = fltQ;
                         if(flowProd.isVelocityBasedModelled(process))
                         {
                             fltQ = COperationPoint.velocityToFlow(fltQ, processInfo.connectionSize);
@@ -286,7 +287,7 @@ namespace QProductProperties
                             // Eight band levels are filled and combined into one A-weighted total;
                             // it stays 0 when there is no sound data.
                             float[] flLpAs = new float[8];
-                            if(flowProd.getSoundPower(process, fltQ, fltP, ref flLpAs))
+                            if(flowProd.getSoundPower(process, fltX, fltP, ref flLpAs))
                             {
                                 fltTotSPL = flowProd.LpA(ref flLpAs);
                             }

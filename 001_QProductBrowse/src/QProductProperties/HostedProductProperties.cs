@@ -42,8 +42,10 @@ namespace QProductProperties
       // Either ID may be empty, but not both; the factory gets whichever are given.
       if (string.IsNullOrEmpty(familyId) && string.IsNullOrEmpty(sizeId))
         throw new ArgumentException("Family or size ID must be given");
-      // The shared product searcher must be configured before the item is created from it.
-      initPs(conf);
+      // The shared product searcher must be configured before the item is created from it; a user
+      // database that cannot be loaded gives false.
+      if (!initPs(conf))
+        return false;
       CProductPropertiesItem ppi = CProductPropertiesItemFactory.createItem(conf.pcId, familyId, sizeId, conSize, null);
       currentProduct = ppi;
       return setProperties(ppi, staticImage);
@@ -71,11 +73,12 @@ namespace QProductProperties
       return true;
     }
 
-    private static void initPs(ProductPropertiesConf conf)
+    private static bool initPs(ProductPropertiesConf conf)
     {
       CProductSearch ps = CProductSearchManager.instance.productSearcher;
-      conf.applyTo(ps);
+      bool loaded = conf.applyTo(ps);
       ps.setDescriptionLng((int)QpdSrv.defaultUILanguage());
+      return loaded;
     }
 
     static HostedProductProperties()

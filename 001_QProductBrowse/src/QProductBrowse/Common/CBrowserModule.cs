@@ -21,7 +21,7 @@ namespace QProductBrowse.Common
         public static string clientVersion { get; set; }
         public static string clientPlatform { get; set; }
         /// <summary>
-        /// Stores the client identity. A null appSymbol, app or platform throws
+        /// Stores the client identity. A null appSymbol, app, version or platform throws
         /// ArgumentNullException.
         /// </summary>
         public static void initModule(string appSymbol, string app, string version, string platform)
@@ -30,7 +30,7 @@ namespace QProductBrowse.Common
                 throw new ArgumentNullException("appSymbol");
             if (app == null)
                 throw new ArgumentNullException("app");
-            if (platform == null)
+            if (version == null)
                 throw new ArgumentNullException("version");
             if (platform == null)
                 throw new ArgumentNullException("platform");

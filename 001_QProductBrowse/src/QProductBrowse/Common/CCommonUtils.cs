@@ -231,6 +231,10 @@ namespace QProductBrowse.Common
             {
                 return false;
             }
+            catch (IOException)
+            {
+                return false;
+            }
         }
         #endregion
 

@@ -60,6 +60,7 @@ namespace QProductBrowse.Common
             dpTot_pa = op.dpTot_pa;
             processId = op.processId;
             totalSound = op.totalSound;
+            adjustment = op.adjustment;
             limits = op.limits;
         }
 

@@ -46,7 +46,7 @@ namespace QProductBrowse.Common
         public unitId tempUnitId { get; set; }
         public unitId volUnitId { get; set; }
         public unitId waterDpUnitId { get { return liqDpUnitId; } }
-        public unitId steamQvUnitId { get { return liqQvUnitId; } }
+        public unitId steamQvUnitId { get { return liqQvUnitId; } set { liqQvUnitId = value; } }
         public unitId steamDpUnitId { get { return liqDpUnitId; } }
         public unitId lengthUnitId { get { return unitId.uniMm; } }
         public unitId lpUnitId { get { return unitId.uniDbA; } }

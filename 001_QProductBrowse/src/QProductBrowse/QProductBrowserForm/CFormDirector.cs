@@ -75,8 +75,9 @@ namespace QProductBrowse.QProductBrowserForm
       m_settings = settings;
       m_browseState = BrowseState.Normal;
       // Must exist before the form is shown, because startUpInit looks up the initial selection in
-      // it.
-      m_lastSelection = new Dictionary<partClassId, CProductSearchItem>();
+      // it; kept from the previous dialog so its selection is preselected.
+      if (m_lastSelection == null)
+        m_lastSelection = new Dictionary<partClassId, CProductSearchItem>();
 
       CultureInfo ci = Thread.CurrentThread.CurrentUICulture;
       // The form and the worker threads are created under the culture of the configured language;
@@ -120,6 +121,7 @@ namespace QProductBrowse.QProductBrowserForm
         // handler added above.
         System.Windows.Forms.Application.ThreadException -= new ThreadExceptionEventHandler(onThreadException);
         Thread.CurrentThread.CurrentUICulture = ci;
+        frm.Dispose();
       }
 
       return false;
@@ -185,7 +187,8 @@ namespace QProductBrowse.QProductBrowserForm
       }
 
       // Remembers the list row per part class so the next dialog can preselect it.
-      m_lastSelection[selItem.pcId()] = m_frmBrowser.productListControl.selectedItem.productItem;
+      if (selItem != null)
+        m_lastSelection[selItem.pcId()] = m_frmBrowser.productListControl.selectedItem.productItem;
       CProductSearchManager.instance.selectedProduct = selItem;
     }
 
@@ -719,9 +722,7 @@ namespace QProductBrowse.QProductBrowserForm
         MemoryStream sizeDB = new MemoryStream();
         CProductSearch.getSelectedProduct(ref type, ref name, ref sizeDB);
 
-        // OpenWrite does not truncate: a shorter stream leaves the older file's trailing bytes in
-        // place.
-        FileStream fs = File.OpenWrite(m_settings.databaseFile);
+        FileStream fs = File.Create(m_settings.databaseFile);
         sizeDB.WriteTo(fs);
         fs.Close();
       }

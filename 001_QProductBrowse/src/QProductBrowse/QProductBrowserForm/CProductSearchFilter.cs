@@ -184,7 +184,6 @@ namespace QProductBrowse.QProductBrowserForm
             // pressures
             addCriteria(ps, searchCriteriaId.scAirFlow);
             addCriteria(ps, searchCriteriaId.scLiqFlow);
-            addCriteria(ps, searchCriteriaId.scIpMagnitude);
             addCriteria(ps, searchCriteriaId.scAirPressureDrop);
             addCriteria(ps, searchCriteriaId.scLiqPressureDrop);
             addCriteria(ps, searchCriteriaId.scAirEmission);
@@ -216,7 +215,7 @@ namespace QProductBrowse.QProductBrowserForm
             {
                 // Encoded as "id|text", e.g. id 12 with "steel" gives "12|steel".
                 string value = id + "|" + attrFilter[id];
-                if (string.IsNullOrEmpty(value)) continue;
+                if (string.IsNullOrEmpty(attrFilter[id])) continue;
                 ps.addFilter(searchCriteriaId.scAttributes, value);
                 ++cnt;
             }

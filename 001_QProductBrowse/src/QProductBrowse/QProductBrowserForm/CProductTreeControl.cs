@@ -306,7 +306,7 @@ namespace QProductBrowse.QProductBrowserForm
         {
             // Category groups that have no products are removed before sorting, so empty groups
             // never show.
-            var nodesWithNoChildNodes = m_tv?.Nodes.Cast<TreeNode>().Where(node => node?.Nodes?.Count == 0);
+            var nodesWithNoChildNodes = m_tv?.Nodes.Cast<TreeNode>().Where(node => node?.Nodes?.Count == 0).ToList();
             foreach (var node in nodesWithNoChildNodes)
             {
                 m_tv.Nodes.Remove(node);

@@ -55,7 +55,8 @@ namespace QProductBrowse.QProductBrowserForm
         
         /// <summary>
         /// Builds fresh view models on every read, so each access queries the search again for
-        /// nodes that still hold a product. Nodes with fewer than 30 children start expanded.
+        /// nodes that still hold a product. Nodes with fewer than 30 children are expanded; larger ones
+        /// keep their state.
         /// </summary>
         public List<CSizeItemVM> Items
         {
@@ -65,7 +66,7 @@ namespace QProductBrowse.QProductBrowserForm
                 foreach (CSizeItem item in m_Model.Items)
                 {
                     CSizeItemVM vm = new CSizeItemVM(item);
-                    vm.IsExpanded = vm.Items.Count < 30; 
+                    if (vm.Items.Count < 30) vm.IsExpanded = true;
                     if (ProductChangeDelegate != null) vm.ProductChangeDelegate = ProductChangeDelegate;
                     if (RefreshTreeDelegate != null) vm.RefreshTreeDelegate = RefreshTreeDelegate;
                     res.Add(vm);

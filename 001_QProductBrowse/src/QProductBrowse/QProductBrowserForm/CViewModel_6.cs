@@ -235,17 +235,21 @@ namespace QProductBrowse.QProductBrowserForm
 			if (!File.Exists(pPath))
 				return;
 
-			try
+			// The worker adds while the UI thread reads in SetFromCache.
+			lock (m_ImgCache)
 			{
-				m_ImgCache.Add(pKey, pPath);
-			}
-			catch (Exception)
-			{
-				// Add throws on a duplicate key. The old entry is replaced, so the latest path
-				// wins.
-				if (m_ImgCache.ContainsKey(pKey))
-					m_ImgCache.Remove(pKey);
-				m_ImgCache.Add(pKey, pPath);
+				try
+				{
+					m_ImgCache.Add(pKey, pPath);
+				}
+				catch (Exception)
+				{
+					// Add throws on a duplicate key. The old entry is replaced, so the latest path
+					// wins.
+					if (m_ImgCache.ContainsKey(pKey))
+						m_ImgCache.Remove(pKey);
+					m_ImgCache.Add(pKey, pPath);
+				}
 			}
 		}
 
@@ -354,6 +358,7 @@ namespace QProductBrowse.QProductBrowserForm
 			// key is the product id.
 			imgPath = Instance.ImgFolder + "\\" + Path.GetRandomFileName() + ".png";
 			img.Save(imgPath);
+			img.Dispose();
 			Instance.AddImageToCache(pItem.Model.productItem.id, imgPath);
 			pItem.ProductImage = imgPath;
 		}
@@ -361,7 +366,10 @@ namespace QProductBrowse.QProductBrowserForm
 		private bool SetFromCache(CListItemVM pItem)
 		{
 			string imgPath = "";
-			if (!m_ImgCache.TryGetValue(pItem.Model.productItem.id, out imgPath) || !File.Exists(imgPath))
+			bool cached;
+			lock (m_ImgCache)
+				cached = m_ImgCache.TryGetValue(pItem.Model.productItem.id, out imgPath);
+			if (!cached || !File.Exists(imgPath))
 			{
 				return false;
 			}

@@ -83,24 +83,29 @@ namespace QProductBrowse.QProductBrowserForm.QProductBrowseThreading
         /// </summary>
         public void startOperation(MethodInvoker deleg)
         {
+            // The previous run is stopped first, so it cannot call the new delegate.
+            checkThreadRunning();
             m_methodInvoker = deleg;
             startOperation();
         }
 
         public void startOperation(psItemsHandler deleg)
         {
+            checkThreadRunning();
             m_fetchCallback = deleg;
             startOperation();
         }
 
         public void startOperation(Object obj, psItemsHandler deleg)
         {
+            checkThreadRunning();
             m_fetchCallback = deleg;
             startOperation(obj);
         }
 
         public void startOperation(Object obj, EventHandler deleg)
         {
+            checkThreadRunning();
             m_callback = deleg;
             startOperation(obj);
         }

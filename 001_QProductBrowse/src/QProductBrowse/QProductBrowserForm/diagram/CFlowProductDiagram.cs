@@ -68,7 +68,6 @@ namespace QProductBrowse.QProductBrowserForm.diagram
       if (m_fpc.drawTechDiagramPng(ref m_dgr, ref ms, m_prId, (short)diagPicSz.Width, (short)diagPicSz.Height))
       {
         m_infoField.diagramPicture = Image.FromStream(ms);
-        ms.Close();
       }
 
       ms = new System.IO.MemoryStream();
@@ -76,7 +75,6 @@ namespace QProductBrowse.QProductBrowserForm.diagram
       if (m_fpc.drawSoundSpectrumPng(ref ms, m_prId, 255, 0, 0, (short)diagPicSz.Width, (short)diagPicSz.Height))
       {
         m_infoField.soundGraphPicture = Image.FromStream(ms);
-        ms.Close();
       }
     }
 

@@ -74,7 +74,6 @@ namespace QProductBrowse.QProductBrowserForm.diagram
       if (m_ppc.drawTechDiagramPng(ref m_dgr, ref ms, (short)diagPicSz.Width, (short)diagPicSz.Height))
       {
         m_infoField.diagramPicture = Image.FromStream(ms);
-        ms.Close();
       }
     }
   }

@@ -49,7 +49,6 @@ namespace QProductBrowse.QProductBrowserForm.diagram
       if (m_rpc.drawPowerDiagramPng(ref m_dgr, ref ms, 30f, 50f, (short)diagPicSz.Width, (short)diagPicSz.Height))
       {
         m_infoField.diagramPicture = Image.FromStream(ms);
-        ms.Close();
       }
     }
   }

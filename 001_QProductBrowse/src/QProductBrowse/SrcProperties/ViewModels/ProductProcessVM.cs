@@ -220,14 +220,18 @@ namespace QProductBrowse.SrcProperties.ViewModels
             if (!m_diagramSz.IsEmpty)
             {
                 // Both CDiagram and the image are replaced with the server's output. Change
-                // notification is raised for the image only.
+                // notification is raised for the image only; the replaced image is then disposed.
+                System.Drawing.Image oldImg = m_diagramImg;
                 m_processProduct.getTechDiagram(m_processId, out m_diagram, out m_diagramImg, m_diagramSz);
                 OnPropertyChanged("DiagramImage");
+                if (oldImg != null) oldImg.Dispose();
             }
             if (!m_soundSz.IsEmpty)
             {
+                System.Drawing.Image oldImg = m_soundImg;
                 m_processProduct.getSoundGraph(m_processId, out m_soundImg, m_soundSz);
                 OnPropertyChanged("SoundSpectrumImage");
+                if (oldImg != null) oldImg.Dispose();
             }
         }
         /// <summary>
@@ -281,7 +285,8 @@ namespace QProductBrowse.SrcProperties.ViewModels
         #region IDisposable interface
         public virtual void Dispose()
         {
-
+            if (m_diagramImg != null) m_diagramImg.Dispose();
+            if (m_soundImg != null) m_soundImg.Dispose();
         }
         #endregion
         #region Private Members
@@ -404,7 +409,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
                         MagiQpdSrv.CUnits.getUnitLabel(processUnits.steamDpUnitId, ref deltaPUnit);
                         MagiQpdSrv.CUnits.getUnitLabel(unitId.uniSpecificPower, ref specificPowerUnit);
                         MagiQpdSrv.CUnits.getUnitLabel(unitId.uniGenericNoise, ref noiseUnit);
-                        processUnits.waterQvUnitId = CUnits.current.waterQvUnitId;
+                        processUnits.steamQvUnitId = CUnits.current.steamQvUnitId;
                         BrowserControlLib.WPF.ViewModels.ProductDataInputValueVM stVol = new BrowserControlLib.WPF.ViewModels.ProductDataInputValueVM()
                         {
                             UnitLabel = flowUnit,

@@ -106,8 +106,8 @@ namespace QProductBrowse.SrcProperties.ViewModels
             if (model == null)
                 throw new ArgumentNullException("model");
             // With preserveOp and an earlier model, the earlier operating point is copied into the
-            // new model before it replaces the old one. From then on, first-run default selection
-            // stops.
+            // new model before it replaces the old one. After the first model, first-run default
+            // selection stops.
             if (preserveOp && m_model != null)
             {
                 m_firstRun = false;
@@ -119,6 +119,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
             // Only turns link sections on, never off. They are cleared only by init().
             initLinkVisibilities();
             initProcesses(m_model.processInfo.processIds);
+            m_firstRun = false;
             // Re-applies the operating point of the selected process to the newly loaded model,
             // keeping a locked adjustment.
             if (SelectedProcess != null)
@@ -148,6 +149,8 @@ namespace QProductBrowse.SrcProperties.ViewModels
             {
                 SelectedProcess = selectedPr;
             }
+            else
+                SelectedProcess = null;
         }
         /// <summary>
         /// Picks the product's default process. On the second try, prCollIntLo and prCollIntUp are
@@ -227,7 +230,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
             Processes = new List<ProductProcessVM>(prVms);
             // Example: if the previous process is missing from the new list, the default is
             // chosen. If it is present, it is restored and selected again.
-            if ((m_previousProcess != 0 && isDefault) || m_firstRun)
+            if (isDefault || m_firstRun)
                 initDefaultProcess();
             else
                 m_activeProcess = m_previousProcess;
