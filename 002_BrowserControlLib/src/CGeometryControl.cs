@@ -64,10 +64,12 @@ namespace BrowserControlLib
             set {
                 // The incoming image is copied into a new bitmap and then scaled to fit 600x600
                 // with its aspect ratio kept. For example, a 1200x800 picture becomes 600x400.
+                // The copy and the picture shown before are disposed once replaced.
                 Image tempImage = new Bitmap(value);
-                tempImage = ImageUtils.CreateResizedBitmap(tempImage, 600, 600, Color.Transparent);
-
-                m_tempPic.Image = tempImage;
+                Image shown = m_tempPic.Image;
+                m_tempPic.Image = ImageUtils.CreateResizedBitmap(tempImage, 600, 600, Color.Transparent);
+                tempImage.Dispose();
+                if (shown != null) shown.Dispose();
             }
         }
 
@@ -77,9 +79,10 @@ namespace BrowserControlLib
             set
             {
                 Image tempImage = new Bitmap(value);
-                tempImage = ImageUtils.CreateResizedBitmap(tempImage, 600, 600, Color.Transparent);
-                
-                m_staticWirePic.Image = tempImage;
+                Image shown = m_staticWirePic.Image;
+                m_staticWirePic.Image = ImageUtils.CreateResizedBitmap(tempImage, 600, 600, Color.Transparent);
+                tempImage.Dispose();
+                if (shown != null) shown.Dispose();
                 // Any assignment hides the "not available" label, including assignment of the
                 // placeholder image.
                 dimImgNotAvailable.Visible = false;

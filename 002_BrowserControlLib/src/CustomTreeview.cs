@@ -23,7 +23,7 @@ namespace BrowserControlLib
         /// * Relief from flickering client area as text renders each time the mouse hovers over
         /// unselected node and also the expand/collapse buttons are rendered
         /// </summary>
-        const int TVM_SETEXTENDEDSTYLE = 0x1114; //Sets the extended styles that a tree-view control uses.
+        const int TVM_SETEXTENDEDSTYLE = 0x112C; //Sets the extended styles that a tree-view control uses.
 
         /// <summary>
         /// Again, No Idea what this number is, but THIS message will get the extended parameters that
@@ -34,7 +34,7 @@ namespace BrowserControlLib
         /// This also resulted in a flicker free control suitable for standard purpose of creating
         /// multi-level lists and trees
         /// </summary>
-        const int TVM_GETEXTENDEDSTYLE = 0x1115; //Gets the extended styles that are in use for the tree-view control
+        const int TVM_GETEXTENDEDSTYLE = 0x112D; //Gets the extended styles that are in use for the tree-view control
 
         /*
          * these two consants, TVM_SETEXTENDEDSTYLE and TVM_GETEXTENDEDSTYLE work in roughly the following way.
@@ -117,7 +117,7 @@ namespace BrowserControlLib
             int tvStyle = (int)SendMessage(Handle, TVM_GETEXTENDEDSTYLE, IntPtr.Zero, IntPtr.Zero);
             tvStyle |= TVS_EX_DOUBLEBUFFER;
 
-            SendMessage(Handle, TVM_SETEXTENDEDSTYLE, Handle, (IntPtr)tvStyle);
+            SendMessage(Handle, TVM_SETEXTENDEDSTYLE, (IntPtr)TVS_EX_DOUBLEBUFFER, (IntPtr)tvStyle);
             // The style is applied before the base handler raises HandleCreated.
             base.OnHandleCreated(e);
         }
@@ -201,6 +201,8 @@ namespace BrowserControlLib
 
             g.FillRectangle(forgroundColor, rf);
             eArgs.Graphics.DrawString(node.Text, fnt, backColor, rf);
+            backColor.Dispose();
+            forgroundColor.Dispose();
         }
         #endregion CONSTRUCTORS
     }

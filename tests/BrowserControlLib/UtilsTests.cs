@@ -12,6 +12,8 @@ namespace Tests.BrowserControls
         [InlineData(800, 600, 300, 300, 300, 225)]
         [InlineData(600, 800, 300, 300, 225, 300)]
         [InlineData(600, 800, 300, 0, 300, 400)]
+        [InlineData(800, 600, 0, 300, 400, 300)]
+        [InlineData(800, 600, 300, 100, 133, 100)]
         public void CreateResizedBitmap_KeepsAspectRatio(int w, int h, int maxW, int maxH, int expW, int expH)
         {
             Bitmap bmp = ImageUtils.CreateResizedBitmap(new Bitmap(w, h), maxW, maxH);

@@ -47,14 +47,20 @@ namespace BrowserControlLib.Utils
                 return resizedImgName;
             }
 
-            if (overlayImgPath != null && overlayImgPath.Length > 0)
+            try
             {
-                resizedBMP = DrawOverlayIconToBitmap(resizedBMP, overlayImgPath);
+                if (overlayImgPath != null && overlayImgPath.Length > 0)
+                {
+                    resizedBMP = DrawOverlayIconToBitmap(resizedBMP, overlayImgPath);
+                }
+                // The resized file is saved in the source's own format.
+                resizedBMP.Save(resizedImgName, img.RawFormat);
             }
-            // The resized file is saved in the source's own format.
-            resizedBMP.Save(resizedImgName, img.RawFormat);
-            resizedBMP.Dispose();
-            img.Dispose();
+            finally
+            {
+                resizedBMP.Dispose();
+                img.Dispose();
+            }
             return resizedImgName;
         }
 
@@ -71,13 +77,13 @@ namespace BrowserControlLib.Utils
         {
             //get the dimensions of the sizes given
             double fHeight = img.Height;
-            // Landscape or square sources, or a zero maxHeight with a positive maxWidth, take
-            // maxWidth and derive the height. Otherwise maxHeight is taken and the width is
-            // derived. The choice depends on the source's shape, not on the target box.
+            // Sources at least as wide as the box in proportion, or a zero maxHeight, take maxWidth
+            // and derive the height. Otherwise maxHeight is taken and the width is derived, so
+            // the result fits both limits; a zero limit is no limit.
             double fWidth = img.Width;
             //figure out if the image has portrait or lanscape dims and save proportionally
-            bool isWidthBiggerThanHeight = ((maxWidth > 0 && maxHeight == 0) ||
-                (fWidth >= fHeight));
+            bool isWidthBiggerThanHeight = (maxHeight == 0 ||
+                (maxWidth > 0 && fWidth * maxHeight >= fHeight * maxWidth));
             int resizedWidth = maxWidth;
             int resizedHeight = maxHeight;
 
@@ -119,6 +125,7 @@ namespace BrowserControlLib.Utils
             Rectangle rectDestination = new Rectangle(widthOffset, heightOffset, resizedWidth, resizedHeight);
 
             g.DrawImage(img, rectDestination, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel);
+            g.Dispose();
             return resizedBMP;
         }
 
@@ -141,6 +148,8 @@ namespace BrowserControlLib.Utils
             Image bmp = Image.FromFile(overLayIconPath);
             new Rectangle(bitmap.Size.Width - bmp.Width, bitmap.Size.Height - bmp.Height, bmp.Width, bmp.Height);
             gfx.DrawImage(bmp, new Point(bitmap.Size.Width - bmp.Width, bitmap.Size.Height - bmp.Height));
+            bmp.Dispose();
+            gfx.Dispose();
 
             return bitmap;
         }

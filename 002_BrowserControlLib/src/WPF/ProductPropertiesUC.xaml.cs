@@ -161,6 +161,9 @@ namespace BrowserControlLib.WPF
       {
         var tabP = (TabItem)tabC.SelectedItem;
         var diagramUc = Resources["diagramUc"] as ProductDiagramsUC;
+        // A control has one logical parent, so the tab that showed it before lets it go.
+        if (diagramUc.Parent is TabItem)
+          ((TabItem)diagramUc.Parent).Content = null;
         tabP.Content = diagramUc;
         ((FrameworkElement)tabP.Content).DataContext = tabP.DataContext;
         diagramUc.RefreshImageSizes();

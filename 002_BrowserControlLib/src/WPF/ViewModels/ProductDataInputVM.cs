@@ -160,6 +160,9 @@ namespace BrowserControlLib.WPF.ViewModels
     /// <param name="sound">sound entry</param>
     public void initProcess(int process, ProductDataInputValueVM flow, string alternativeFlowUnit, ProductDataInputValueVM pressure, ProductDataInputValueVM velocity, ProductDataInputValueVM sound)
     {
+      // A flow entry set before for this process is no longer watched.
+      if (flows.ContainsKey(process))
+        flows[process].PropertyChanged -= new PropertyChangedEventHandler(ProductDataInputVM_PropertyChanged);
       flows[process] = flow;
       // Only flow entries are watched. Edits to pressure, velocity, adjustment or sound values do
       // not raise InputValueChanged.
