@@ -418,9 +418,9 @@ namespace Welvidor.Mitator
                         }
                         else
                         {
-                            // An instance lacking either matching connector marks the result
-                            // false, but a later instance can set it back to true.
-                            isSupplyDown = false;
+                            // An instance lacking either matching connector makes the result
+                            // false, whatever the other instances give.
+                            return false;
                         }
                     }
 

@@ -26,13 +26,14 @@ namespace Welvidor.Mitator
             {
                 this.initCommand(commandData);
 
-                // The storage instance is not disposed here, so its telemetry queue is not flushed
-                // by this command.
-                CProductStorage productStorage = new CProductStorage();
-                if (!productStorage.AddProduct(m_classID, m_productClass, m_uiDoc, m_app))
-                    return Result.Failed;
+                // Disposing the storage flushes its telemetry queue, whatever the result.
+                using (CProductStorage productStorage = new CProductStorage())
+                {
+                    if (!productStorage.AddProduct(m_classID, m_productClass, m_uiDoc, m_app))
+                        return Result.Failed;
 
-                return Result.Succeeded;
+                    return Result.Succeeded;
+                }
             }
             catch (Exception ex)
             {

@@ -145,6 +145,7 @@ namespace Welvidor.CaltaLio
       {
         Ex = e;
         MessageBox.Show("Process exception:\n" + Ex.Message, "CaltaLio Revit Plugin", MessageBoxButtons.OK);
+        webConfigurator.Dispose();
         return false;
       }
 
@@ -154,7 +155,9 @@ namespace Welvidor.CaltaLio
 
       // An exit code of zero returns false, and any non-zero exit code returns true. The code is
       // read only after the modal dialog below has closed.
-      if (webConfigurator.ExitCode == 0)
+      int exitCode = webConfigurator.ExitCode;
+      webConfigurator.Dispose();
+      if (exitCode == 0)
       {
         return false;
       }
@@ -175,8 +178,8 @@ namespace Welvidor.CaltaLio
       // download xml file
       try
       {
-        var _with96 = new WebClient();
-        _with96.DownloadFile(downloadUrl, tempFile);
+        using (var _with96 = new WebClient())
+          _with96.DownloadFile(downloadUrl, tempFile);
       }
       catch (System.Net.WebException e)
       {
@@ -206,8 +209,10 @@ namespace Welvidor.CaltaLio
       }
       else
       {
-        // In the plain case the downloaded file itself becomes the result path, and uninitialize
-        // later deletes whatever path this field holds.
+        // In the plain case the downloaded file itself becomes the result path, replacing the
+        // temporary file made by initialize, and uninitialize later deletes whatever path this
+        // field holds.
+        StaticUtils.deleteDiskFile(m_resultXmlFilePath);
         m_resultXmlFilePath = tempFile;
       }
 

@@ -60,7 +60,7 @@ namespace Welvidor.CaltaLio
             // Create temporary file
             m_DxfFilePath = StaticUtils.getTempFileName();
             // Both paths start as temporary files; openLocalFile or promptForUrl later replace the
-            // drawing path.
+            // drawing path and delete its temporary file.
             m_xmlFilePath = StaticUtils.getTempFileName();
 
             // Initialize statistics
@@ -134,6 +134,7 @@ namespace Welvidor.CaltaLio
             dlgOpenFile.RestoreDirectory = true;
             if (dlgOpenFile.ShowDialog() == DialogResult.OK)
             {
+                StaticUtils.deleteDiskFile(m_DxfFilePath);
                 m_DxfFilePath = dlgOpenFile.FileName;
                 // Remembered only on OK, so cancelling keeps the previous choice.
                 StaticUtils.writeStringToRegistry(REGISTRY_KEY_COMMON, "DXF_FileName", m_DxfFilePath);
@@ -178,6 +179,7 @@ namespace Welvidor.CaltaLio
                     // The target is the temp folder plus the URL's last segment, so a URL ending
                     // in /fan.dxf gives <temp>\fan.dxf. GetFileName throws on characters not
                     // allowed in a path.
+                    StaticUtils.deleteDiskFile(m_DxfFilePath);
                     m_DxfFilePath = StaticUtils.getTempPath() + "\\" + Path.GetFileName(m_url);
                 }
                 catch(Exception except)
@@ -198,8 +200,8 @@ namespace Welvidor.CaltaLio
             // successful download, so a failing address is not offered next time.
             try
             {
-                wbc = new System.Net.WebClient();
-                wbc.DownloadFile(m_url, m_DxfFilePath);
+                using (wbc = new System.Net.WebClient())
+                    wbc.DownloadFile(m_url, m_DxfFilePath);
             }
             catch (Exception)
             {
