@@ -61,16 +61,21 @@ namespace BrowserControlLib
         public Image temporary3DImage
         {
             get { return m_tempPic.Image; }
-            set {
-                // The incoming image is copied into a new bitmap and then scaled to fit 600x600
-                // with its aspect ratio kept. For example, a 1200x800 picture becomes 600x400.
-                // The copy and the picture shown before are disposed once replaced.
-                Image tempImage = new Bitmap(value);
-                Image shown = m_tempPic.Image;
-                m_tempPic.Image = ImageUtils.CreateResizedBitmap(tempImage, 600, 600, Color.Transparent);
-                tempImage.Dispose();
-                if (shown != null) shown.Dispose();
-            }
+            set { showResized(m_tempPic, value); }
+        }
+
+        /// <summary>
+        /// The incoming image is copied into a new bitmap and then scaled to fit 600x600 with its
+        /// aspect ratio kept. For example, a 1200x800 picture becomes 600x400. The copy and the
+        /// picture shown before are disposed once replaced.
+        /// </summary>
+        private static void showResized(PictureBox pic, Image value)
+        {
+            Image tempImage = new Bitmap(value);
+            Image shown = pic.Image;
+            pic.Image = ImageUtils.CreateResizedBitmap(tempImage, 600, 600, Color.Transparent);
+            tempImage.Dispose();
+            if (shown != null) shown.Dispose();
         }
 
         public Image wireFrameImage
@@ -78,11 +83,7 @@ namespace BrowserControlLib
             get { return m_staticWirePic.Image; }
             set
             {
-                Image tempImage = new Bitmap(value);
-                Image shown = m_staticWirePic.Image;
-                m_staticWirePic.Image = ImageUtils.CreateResizedBitmap(tempImage, 600, 600, Color.Transparent);
-                tempImage.Dispose();
-                if (shown != null) shown.Dispose();
+                showResized(m_staticWirePic, value);
                 // Any assignment hides the "not available" label, including assignment of the
                 // placeholder image.
                 dimImgNotAvailable.Visible = false;

@@ -106,11 +106,9 @@ namespace QProductBrowse.SrcProperties.ViewModels
             if (model == null)
                 throw new ArgumentNullException("model");
             // With preserveOp and an earlier model, the earlier operating point is copied into the
-            // new model before it replaces the old one. After the first model, first-run default
-            // selection stops.
+            // new model before it replaces the old one.
             if (preserveOp && m_model != null)
             {
-                m_firstRun = false;
                 model.processInfo.copyProcessFrom(m_model.processInfo);
             }
             m_model = model;
@@ -119,6 +117,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
             // Only turns link sections on, never off. They are cleared only by init().
             initLinkVisibilities();
             initProcesses(m_model.processInfo.processIds);
+            // After the first model, first-run default selection stops.
             m_firstRun = false;
             // Re-applies the operating point of the selected process to the newly loaded model,
             // keeping a locked adjustment.
