@@ -22,7 +22,7 @@ namespace Welvidor.Mitator
         {
             // All failures, including unexpected exceptions, return Failed so Revit shows the
             // message and no partial success is reported.
-            string attr;
+            string lineBreak;
 
             try
             {
@@ -41,9 +41,9 @@ namespace Welvidor.Mitator
                 message = "An unexpected error occurred during the command execution.\nPlease contact the provider for assistance.";
                 // Details go to the Revit journal, not to the user, who only sees the generic
                 // message.
-                attr = "\n\r";
+                lineBreak = "\n\r";
 
-                commandData.Application.Application.WriteJournalComment(attr + "Mitator Revit Plugin" + " exception:" + attr + ex.GetType().Namespace + "::" + ex.GetType().Name + "\n\r" + ex.Message + "\n\r" + ex.StackTrace, true);
+                commandData.Application.Application.WriteJournalComment(lineBreak + "Mitator Revit Plugin" + " exception:" + lineBreak + ex.GetType().Namespace + "::" + ex.GetType().Name + "\n\r" + ex.Message + "\n\r" + ex.StackTrace, true);
 
                 return Result.Failed;
             }

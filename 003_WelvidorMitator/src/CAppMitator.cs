@@ -19,22 +19,18 @@ namespace Welvidor.Mitator
         {
             Type Class = this.GetType(); //henter Type af den aktuelle klasse
 
-            bool isQdrawWndClassNameSet = false;
-            // The variable is true when QDRAW_WNDCLASSNAME is unset or blank, not when it is set;
-            // the naming reads the other way round.
-            isQdrawWndClassNameSet = string.IsNullOrWhiteSpace(Environment.GetEnvironmentVariable("QDRAW_WNDCLASSNAME"));
+            bool isQdrawWndClassNameUnset = false;
+            isQdrawWndClassNameUnset = string.IsNullOrWhiteSpace(Environment.GetEnvironmentVariable("QDRAW_WNDCLASSNAME"));
             // An existing non-blank value is kept, so the default window class name is only
             // written into this process when nothing else has set one.
-            if (isQdrawWndClassNameSet == true)
+            if (isQdrawWndClassNameUnset == true)
             {
                 Environment.SetEnvironmentVariable("QDRAW_WNDCLASSNAME", "QDRAW_WND_MITATOR");
             }
 
-            System.Reflection.Module module = Class.Module;
             System.Reflection.Assembly assembly = Class.Module.Assembly;
 
             //**********************************************************************
-            System.Reflection.Assembly MitatorRevitPlugin = System.Reflection.Assembly.GetExecutingAssembly();
             // Stays null if creation fails and no panel named "Mitator" is found in the loop
             // below.
             RibbonPanel ribbonPanel = null;

@@ -114,8 +114,6 @@ namespace Welvidor.Mitator
         //********************************************
         private List<AirSystem> getAirSystems(UIDocument uiDoc, DuctSystemType airType)
         {
-            bool isValid = true;
-
             List<AirSystem> airSystems = new List<AirSystem>();
 
             FilteredElementCollector filterMechanicalSystem = new FilteredElementCollector(uiDoc.Document);
@@ -132,7 +130,7 @@ namespace Welvidor.Mitator
                 {
                     if (system.SystemType == airType)
                     {
-                        if (isAirSystemValid(system) == isValid)
+                        if (isAirSystemValid(system))
                         {
                             // The name is also the lookup key in getSelectedAirSystem, so two
                             // systems with the same number and name cannot be told apart.
@@ -156,8 +154,6 @@ namespace Welvidor.Mitator
         //****************************************************************************
         private List<PipeSystem> getPipingSystems(UIDocument uiDoc, PipeSystemType pipeType, bool isCooling)
         {
-            bool isValid = true;
-
             List<PipeSystem> pipeSystems = new List<PipeSystem>();
 
             FilteredElementCollector filterPipeSystem = new FilteredElementCollector(uiDoc.Document);
@@ -172,7 +168,7 @@ namespace Welvidor.Mitator
                 {
                     if (system.SystemType == pipeType)
                     {
-                        if (isPipingSystemValid(system, isCooling) == isValid)
+                        if (isPipingSystemValid(system, isCooling))
                         {
                             string systemName = this.getPipingSystemName(uiDoc, system);
                             if (systemName.Length > 0)
@@ -283,7 +279,6 @@ namespace Welvidor.Mitator
         private bool isPipingSystemValid(PipingSystem pipingSystem, bool isCooling)
         {
             bool isSupplyDown = true;
-            bool isValid = true;
             FamilyInstance familyInstance;
             using (ElementSetIterator enumerator = pipingSystem.Elements.ForwardIterator())
             {
@@ -306,7 +301,7 @@ namespace Welvidor.Mitator
                                     // The cooling and heating branches apply identical connector
                                     // tests; only the temperature check below differs by
                                     // isCooling.
-                                    if (isCooling == isValid)
+                                    if (isCooling)
                                     {
                                         //cooling
                                         if (connector.PipeSystemType == PipeSystemType.SupplyHydronic) //supply
@@ -350,7 +345,7 @@ namespace Welvidor.Mitator
                             }
                         }
 
-                        double recieveTemperature = 0.0;
+                        double receiveTemperature = 0.0;
                         double supplyTemperature = 0.0;
                         // The temperatures are read again from the same owning element for every
                         // parameter it has, so the last successful read is the one kept.
@@ -363,7 +358,7 @@ namespace Welvidor.Mitator
 
                                 using (elemParams = new CElementParameters(parameter.Element))
                                 {
-                                    elemParams.tryGetValue(CParamId.ReceiveTemperature, ref recieveTemperature);
+                                    elemParams.tryGetValue(CParamId.ReceiveTemperature, ref receiveTemperature);
                                 }
                                 using (elemParams = new CElementParameters(parameter.Element))
                                 {
@@ -372,19 +367,18 @@ namespace Welvidor.Mitator
                             }
                         }
 
-                        if (isSupplyOk == (isValid) &&
-                            isReturnOk == (isValid))
+                        if (isSupplyOk && isReturnOk)
                         {
-                            if (isCooling == isValid)
+                            if (isCooling)
                             {
                                 // For cooling the receive temperature must be below supply; when
                                 // it isn't, both values being non-zero rejects the system, and a
                                 // missing value accepts it.
-                                if (recieveTemperature < supplyTemperature)
+                                if (receiveTemperature < supplyTemperature)
                                 {
                                     isSupplyDown = true;
                                 }
-                                else if (recieveTemperature != 0.0 && supplyTemperature != 0.0)
+                                else if (receiveTemperature != 0.0 && supplyTemperature != 0.0)
                                 {
                                     return false;
                                 }
@@ -402,11 +396,11 @@ namespace Welvidor.Mitator
 
                                 // For heating the order is reversed: receive above supply
                                 // continues the scan.
-                                if (recieveTemperature > supplyTemperature)
+                                if (receiveTemperature > supplyTemperature)
                                 {
                                     isSupplyDown = true;
                                 }
-                                else if (recieveTemperature != 0.0 && supplyTemperature != 0.0)
+                                else if (receiveTemperature != 0.0 && supplyTemperature != 0.0)
                                 {
                                     return false;
                                 }

@@ -20,7 +20,7 @@ namespace Welvidor.Mitator
         /// </summary>
         public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
-            string comment;
+            string lineBreak;
 
             try
             {
@@ -38,8 +38,8 @@ namespace Welvidor.Mitator
             catch (Exception ex)
             {
                 message = "An unexpected error occurred during the command execution.\nPlease contact the provider for assistance.";
-                comment = "\n\r";
-                commandData.Application.Application.WriteJournalComment(comment + "Mitator Revit Plugin" + " exception:" + comment + ex.GetType().Namespace + "::" + ex.GetType().Name +
+                lineBreak = "\n\r";
+                commandData.Application.Application.WriteJournalComment(lineBreak + "Mitator Revit Plugin" + " exception:" + lineBreak + ex.GetType().Namespace + "::" + ex.GetType().Name +
                            "\n\r" + ex.Message + "\n\r" + ex.StackTrace, true);
 
                 return Result.Failed;

@@ -44,9 +44,9 @@ namespace Welvidor.Mitator
         {
             initialize();
 
-            List<int> pcs = new List<int>();
-            pcs.Add(classID);
-            CBrowseSettings settings = new CBrowseSettings(pcs, CloudMode.Local);
+            List<int> partClassIds = new List<int>();
+            partClassIds.Add(classID);
+            CBrowseSettings settings = new CBrowseSettings(partClassIds, CloudMode.Local);
             settings.assemblyPath = Path.GetDirectoryName(this.GetType().Assembly.Location);
             settings.localFolder = settings.assemblyPath;
             settings.sizeSelectionAllowed = true;
