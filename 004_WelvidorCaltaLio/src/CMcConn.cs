@@ -27,7 +27,7 @@ namespace Welvidor.CaltaLio
     string					m_qpdFilePath;
     string					m_resultXmlFilePath;
     string					m_configuratorUrl = "http://select.configurator.example/";
-    string					m_configuratorResponceUrl = "http://select.configurator.example/api/GetSessionProductXml/";
+    string					m_configuratorResponseUrl = "http://select.configurator.example/api/GetSessionProductXml/";
     CPluginStats			m_pluginStats = new CPluginStats();
     string					m_currentCommand;
     public Updater		m_updater;
@@ -50,7 +50,6 @@ namespace Welvidor.CaltaLio
     public Boolean initialize(string category)
     {
       Byte[] randomBytes = null;
-      Exception Ex = null;
 
       m_productCategory = category;
 
@@ -70,8 +69,7 @@ namespace Welvidor.CaltaLio
       }
       catch (Exception e)
       {
-        Ex = e;
-        MessageBox.Show(Ex.Message, "CaltaLio Revit Plugin", MessageBoxButtons.OK);
+        MessageBox.Show(e.Message, "CaltaLio Revit Plugin", MessageBoxButtons.OK);
         return false;
       }
 
@@ -108,10 +106,10 @@ namespace Welvidor.CaltaLio
       // If either HKCU value cannot be read, both HKLM values are tried. The method always returns
       // true, so initialize never stops here.
       if (!StaticUtils.readStringFromRegistry("HKEY_CURRENT_USER\\Software\\Quavevel Group\\Quavevel Group Revit plugin\\General\\Settings", "SelectConfiguratorURL", ref m_configuratorUrl)
-      || !StaticUtils.readStringFromRegistry("HKEY_CURRENT_USER\\Software\\Quavevel Group\\Quavevel Group Revit plugin\\General\\Settings", "SelectConfiguratorResponseURL", ref m_configuratorResponceUrl))
+      || !StaticUtils.readStringFromRegistry("HKEY_CURRENT_USER\\Software\\Quavevel Group\\Quavevel Group Revit plugin\\General\\Settings", "SelectConfiguratorResponseURL", ref m_configuratorResponseUrl))
       {
         StaticUtils.readStringFromRegistry("HKEY_LOCAL_MACHINE\\Software\\Quavevel Group\\Quavevel Group Revit plugin\\General\\Settings", "SelectConfiguratorURL", ref m_configuratorUrl);
-        StaticUtils.readStringFromRegistry("HKEY_LOCAL_MACHINE\\Software\\Quavevel Group\\Quavevel Group Revit plugin\\General\\Settings", "SelectConfiguratorResponseURL", ref m_configuratorResponceUrl);
+        StaticUtils.readStringFromRegistry("HKEY_LOCAL_MACHINE\\Software\\Quavevel Group\\Quavevel Group Revit plugin\\General\\Settings", "SelectConfiguratorResponseURL", ref m_configuratorResponseUrl);
       }
       return true;
     }
@@ -123,7 +121,6 @@ namespace Welvidor.CaltaLio
     {
       Process webConfigurator = null;
       CFakeDialog progressDlg = null;
-      Exception Ex = null;
 
       webConfigurator = new Process();
       progressDlg = new CFakeDialog();
@@ -143,8 +140,7 @@ namespace Welvidor.CaltaLio
       }
       catch (Exception e)
       {
-        Ex = e;
-        MessageBox.Show("Process exception:\n" + Ex.Message, "CaltaLio Revit Plugin", MessageBoxButtons.OK);
+        MessageBox.Show("Process exception:\n" + e.Message, "CaltaLio Revit Plugin", MessageBoxButtons.OK);
         webConfigurator.Dispose();
         return false;
       }
@@ -169,17 +165,17 @@ namespace Welvidor.CaltaLio
     //
     public Boolean getResultsFromConfigurator()
     {
-      string			downloadUrl = m_configuratorResponceUrl + "?sessionID=" + m_sessionID;
+      string			downloadUrl = m_configuratorResponseUrl + "?sessionID=" + m_sessionID;
       string			tempFile = null;
-      string			ns, zp;
+      string			warning, error;
 
       tempFile = StaticUtils.getTempFileName();
 
       // download xml file
       try
       {
-        using (var _with96 = new WebClient())
-          _with96.DownloadFile(downloadUrl, tempFile);
+        using (var webClient = new WebClient())
+          webClient.DownloadFile(downloadUrl, tempFile);
       }
       catch (System.Net.WebException e)
       {
@@ -227,26 +223,26 @@ namespace Welvidor.CaltaLio
           return false;
         }
 
-        ns = string.Empty;
-        zp = string.Empty;
+        warning = string.Empty;
+        error = string.Empty;
 
-        xmlFile.queryStringValue("//Error", ref zp);
+        xmlFile.queryStringValue("//Error", ref error);
 
-        if (zp != string.Empty)
+        if (error != string.Empty)
         {
           // A "Could not import session" error is not shown to the user, but it still aborts with
           // false.
-          if (!zp.Contains("Could not import session"))
-            MessageBox.Show(zp, "CaltaLio Revit Plugin", MessageBoxButtons.OK);
+          if (!error.Contains("Could not import session"))
+            MessageBox.Show(error, "CaltaLio Revit Plugin", MessageBoxButtons.OK);
           return false;
         }
 
-        xmlFile.queryStringValue("//Warning", ref ns);
+        xmlFile.queryStringValue("//Warning", ref warning);
 
-        if (ns != string.Empty)
+        if (warning != string.Empty)
         {
           // Warnings do not block on their own. The user decides whether to go on.
-          if (MessageBox.Show(ns + "\n\nContinue?", "CaltaLio Revit Plugin", MessageBoxButtons.YesNo) == DialogResult.No)
+          if (MessageBox.Show(warning + "\n\nContinue?", "CaltaLio Revit Plugin", MessageBoxButtons.YesNo) == DialogResult.No)
             return false;
         }
       }
@@ -267,7 +263,7 @@ namespace Welvidor.CaltaLio
     {
       using (var xmlFile = new CXmlParser())
       {
-        string power;
+        string value;
         if (!xmlFile.openXmlForRead(m_resultXmlFilePath))
         {
           System.Windows.Forms.MessageBox.Show("Can't open XML document:\n" + xmlFile.errorDesc(), "CaltaLio Revit Plugin", System.Windows.Forms.MessageBoxButtons.OK);
@@ -291,30 +287,30 @@ namespace Welvidor.CaltaLio
 
         // The power, pressure-drop and flow values below are optional. A ref argument is written
         // only when its element is found. The one string is reused for each query.
-        power = null;
-        if (xmlFile.queryStringValue("//family/variant[@selected='1']/CnPh", ref power))
+        value = null;
+        if (xmlFile.queryStringValue("//family/variant[@selected='1']/CnPh", ref value))
         {
-          coolingPower = StaticUtils.StringToDouble(power);
+          coolingPower = StaticUtils.StringToDouble(value);
         }
-        if (xmlFile.queryStringValue("//family/variant[@selected='1']/HnPh", ref power))
+        if (xmlFile.queryStringValue("//family/variant[@selected='1']/HnPh", ref value))
         {
-          heatingPower = StaticUtils.StringToDouble(power);
+          heatingPower = StaticUtils.StringToDouble(value);
         }
-        if (xmlFile.queryStringValue("//family/variant[@selected='1']/CnDp", ref power))
+        if (xmlFile.queryStringValue("//family/variant[@selected='1']/CnDp", ref value))
         {
-          coolingPressureDrop = StaticUtils.StringToDouble(power);
+          coolingPressureDrop = StaticUtils.StringToDouble(value);
         }
-        if (xmlFile.queryStringValue("//family/variant[@selected='1']/HnDp", ref power))
+        if (xmlFile.queryStringValue("//family/variant[@selected='1']/HnDp", ref value))
         {
-          heatingPressureDrop = StaticUtils.StringToDouble(power);
+          heatingPressureDrop = StaticUtils.StringToDouble(value);
         }
-        if (xmlFile.queryStringValue("//family/variant[@selected='1']/CnQv", ref power))
+        if (xmlFile.queryStringValue("//family/variant[@selected='1']/CnQv", ref value))
         {
-          coolingFlow = StaticUtils.StringToDouble(power);
+          coolingFlow = StaticUtils.StringToDouble(value);
         }
-        if (xmlFile.queryStringValue("//family/variant[@selected='1']/HnQv", ref power))
+        if (xmlFile.queryStringValue("//family/variant[@selected='1']/HnQv", ref value))
         {
-          heatingFlow = StaticUtils.StringToDouble(power);
+          heatingFlow = StaticUtils.StringToDouble(value);
         }
         if (xmlFile.createXmlFile("CreateFamily"))
         {
@@ -460,11 +456,11 @@ namespace Welvidor.CaltaLio
     //
     //	properties
     //
-    public string configuratorResponceUrl
+    public string configuratorResponseUrl
     {
       get
       {
-        return m_configuratorResponceUrl;
+        return m_configuratorResponseUrl;
       }
     }
     public string configuratorUrl

@@ -194,14 +194,14 @@ namespace Welvidor.CaltaLio
 
         public bool downloadFile()
         {
-            System.Net.WebClient wbc = null;
+            System.Net.WebClient webClient = null;
 
             // Needs m_url and m_DxfFilePath from promptForUrl. The URL is stored only after a
             // successful download, so a failing address is not offered next time.
             try
             {
-                using (wbc = new System.Net.WebClient())
-                    wbc.DownloadFile(m_url, m_DxfFilePath);
+                using (webClient = new System.Net.WebClient())
+                    webClient.DownloadFile(m_url, m_DxfFilePath);
             }
             catch (Exception)
             {
