@@ -157,9 +157,7 @@ namespace BrowserControlLib
                 imageSize = images.TreeItemOpened.Height;
             }
 
-            Size szImg = images.TreeItemOpened.Size;
-
-            location = new PointF((float)bounds.X, (float)bounds.Y); //the default location of the node
+            location = new PointF(bounds.X, bounds.Y); //the default location of the node
 
             if (m_nodeIndent.HasValue == false)
             {
@@ -194,15 +192,14 @@ namespace BrowserControlLib
 
             // Only the measured text area is filled, not the whole row.
             RectangleF rf = new RectangleF(location, size);
-            // backColor is the text brush and forgroundColor is the fill. A selected node gets the
-            // highlight fill with highlight text.
-            Brush backColor = new SolidBrush(node.IsSelected ? SystemColors.HighlightText : SystemColors.WindowText);
-            Brush forgroundColor = new SolidBrush(node.IsSelected ? SystemColors.Highlight : SystemColors.Window);
+            // A selected node gets the highlight fill with highlight text.
+            Brush textBrush = new SolidBrush(node.IsSelected ? SystemColors.HighlightText : SystemColors.WindowText);
+            Brush fillBrush = new SolidBrush(node.IsSelected ? SystemColors.Highlight : SystemColors.Window);
 
-            g.FillRectangle(forgroundColor, rf);
-            eArgs.Graphics.DrawString(node.Text, fnt, backColor, rf);
-            backColor.Dispose();
-            forgroundColor.Dispose();
+            g.FillRectangle(fillBrush, rf);
+            eArgs.Graphics.DrawString(node.Text, fnt, textBrush, rf);
+            textBrush.Dispose();
+            fillBrush.Dispose();
         }
         #endregion CONSTRUCTORS
     }

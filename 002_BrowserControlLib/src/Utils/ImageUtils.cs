@@ -91,11 +91,11 @@ namespace BrowserControlLib.Utils
             if (isWidthBiggerThanHeight)
             {
                 // For example, 800x600 into 300x300 gives 300x225, and 600x800 gives 225x300.
-                resizedHeight = Convert.ToInt32(Math.Round((double)((fHeight / fWidth) * maxWidth), 0));
+                resizedHeight = Convert.ToInt32(Math.Round((fHeight / fWidth) * maxWidth, 0));
             }
             else
             {
-                resizedWidth = Convert.ToInt32(Math.Round((double)((fWidth / fHeight) * (double)maxHeight)));
+                resizedWidth = Convert.ToInt32(Math.Round((fWidth / fHeight) * maxHeight));
             }
 
             //create the required bitmap
@@ -146,7 +146,6 @@ namespace BrowserControlLib.Utils
             Graphics gfx = Graphics.FromImage(bitmap);
 
             Image bmp = Image.FromFile(overLayIconPath);
-            new Rectangle(bitmap.Size.Width - bmp.Width, bitmap.Size.Height - bmp.Height, bmp.Width, bmp.Height);
             gfx.DrawImage(bmp, new Point(bitmap.Size.Width - bmp.Width, bitmap.Size.Height - bmp.Height));
             bmp.Dispose();
             gfx.Dispose();

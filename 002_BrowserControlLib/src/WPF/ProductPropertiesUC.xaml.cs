@@ -150,7 +150,7 @@ namespace BrowserControlLib.WPF
     }
 
     readonly int m_fixedTabCount;
-    #region ontrol event handlers
+    #region control event handlers
     private void TabMainTabChanged(object sender, SelectionChangedEventArgs e)
     {
       var tabC = (TabControl)sender;
@@ -165,7 +165,7 @@ namespace BrowserControlLib.WPF
         if (diagramUc.Parent is TabItem)
           ((TabItem)diagramUc.Parent).Content = null;
         tabP.Content = diagramUc;
-        ((FrameworkElement)tabP.Content).DataContext = tabP.DataContext;
+        diagramUc.DataContext = tabP.DataContext;
         diagramUc.RefreshImageSizes();
         // The check avoids writing an unchanged value back through the two-way binding.
         if (!Equals(SelectedProcess, tabP.DataContext))

@@ -46,7 +46,7 @@ namespace BrowserControlLib.WPF
     private static void OnRestrictValidCharsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
       var tb = (TextBox)d;
-      tb.TextChanged += (obj2, changeEvent) =>
+      tb.TextChanged += (sender, changeEvent) =>
       {
         var oldText = GetUnrestrictedText(tb);
         var allowedChars = GetRestrictValidChars(tb);

@@ -25,10 +25,10 @@ namespace BrowserControlLib.WPF.ViewModels
         // When both values parse under the current culture and differ by at most 1e-6, the old
         // string is kept and nothing is raised. For example, "2.50" over "2.5" keeps "2.5". A
         // non-numeric value is always stored.
-        float oldFlow = -1;
-        float flow = -1;
-        if (float.TryParse(m_dataValue, out oldFlow)
-          && float.TryParse(value, out flow) && Math.Abs(oldFlow - flow) <= 1e-6)
+        float oldNumber = -1;
+        float newNumber = -1;
+        if (float.TryParse(m_dataValue, out oldNumber)
+          && float.TryParse(value, out newNumber) && Math.Abs(oldNumber - newNumber) <= 1e-6)
         { return; }
         m_dataValue = value;
         OnPropertyChanged("DataValue");
@@ -215,13 +215,13 @@ namespace BrowserControlLib.WPF.ViewModels
       flow = 0.0f;
       if (flows.ContainsKey(process))
       {
-        var var = flows[process].DataValue;
+        var text = flows[process].DataValue;
         float flowValue;
         // The current culture is tried first, then the invariant culture. Under a comma-decimal
         // culture "1,5" gives 1.5 directly, while "1.5" fails there and then gives 1.5
         // invariantly.
-        if (float.TryParse(var, NumberStyles.Float, CultureInfo.CurrentCulture, out flowValue)
-          || float.TryParse(var, NumberStyles.Float, CultureInfo.InvariantCulture, out flowValue))
+        if (float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out flowValue)
+          || float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out flowValue))
         {
           flow = flowValue;
           return true;
