@@ -88,8 +88,8 @@ namespace QProductBrowse.Common
             if (cs != null)
             {
                 var area = cs.area_m2();
-                var flow = (qvls / 1000.0) / area;
-                return (float)flow;
+                var velocity = (qvls / 1000.0) / area;
+                return (float)velocity;
             }
             return 0;
         }

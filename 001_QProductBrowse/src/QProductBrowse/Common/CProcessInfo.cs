@@ -32,8 +32,8 @@ namespace QProductBrowse.Common
         {
             if (op == null) throw new System.ArgumentNullException("op");
             // An existing operation point of the same process is replaced by removing it first.
-            var co = this[op.processId];
-            if (co != null) m_operationPoints.Remove(co);
+            var existingOp = this[op.processId];
+            if (existingOp != null) m_operationPoints.Remove(existingOp);
             m_operationPoints.Add(op);
         }
 
@@ -49,10 +49,10 @@ namespace QProductBrowse.Common
         {
             // Points are copied as new objects, so later edits do not affect the source. Copied
             // points replace points of the same process.
-            foreach (var pr in prInfo.m_operationPoints)
+            foreach (var sourceOp in prInfo.m_operationPoints)
             {
                 var op = new COperationPoint();
-                op.copyFrom(pr);
+                op.copyFrom(sourceOp);
                 addOperationPoint(op);
             }
         }

@@ -265,11 +265,11 @@ namespace QProductBrowse.Common
     {
       dbItem = null;
       CProductSearchItem parent = null;
-      CProductSearchItem[] _pg = new CProductSearchItem[0];
+      CProductSearchItem[] siblings = new CProductSearchItem[0];
       var psearcher = CThreadManager.instance
                       .productSearcherByThread(Thread.CurrentThread);
       if (psearcher == null) return false;
-      while(psearcher.getOwnerAndSiblingNodesOf(ref psi, ref parent, ref _pg))
+      while(psearcher.getOwnerAndSiblingNodesOf(ref psi, ref parent, ref siblings))
       {
         if(parent == null) return false;
         if(parent.isDatabase())
@@ -325,7 +325,7 @@ namespace QProductBrowse.Common
     /// </summary>
     public static string previewFileName(CProductSearchItem psi)
     {
-        string name = ReplaceIllegalFileNameChars(productId(psi)) + ".png";
+        string name = RemoveIllegalFileNameChars(productId(psi)) + ".png";
 
         return name;
     }
@@ -345,10 +345,10 @@ namespace QProductBrowse.Common
     }
     #endregion
 
-    private static string ReplaceIllegalFileNameChars(string fileName)
+    private static string RemoveIllegalFileNameChars(string fileName)
     {
         // Every invalid file-name and path character is escaped into one character class and
-        // removed, not replaced.
+        // removed.
         var regExp = string.Format("[{0}]", Regex.Escape(new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars())));   
         Regex r = new Regex(regExp);
         string legalFileName = r.Replace(fileName, string.Empty);

@@ -142,14 +142,14 @@ namespace QProductBrowse.Common
         {
             get
             {
-                var facs = new List<processId>();
+                var ids = new List<processId>();
 
                 if (CProductItemUtils.isFlowProductItem(m_prItem.productItem))
                 {
                     var proIds = new processId[0];
                     flowProduct.getProcessIdsForDiagram(ref proIds);
                     foreach (var pid in proIds)
-                        facs.Add(pid);
+                        ids.Add(pid);
                 }
                 else if (CProductItemUtils.isRadiatorProductItem(m_prItem.productItem) || CProductItemUtils.isPumpProductItem(m_prItem.productItem))
                 {
@@ -168,18 +168,18 @@ namespace QProductBrowse.Common
                             !isRp && pumpProduct.drawTechDiagramPng(ref dgr, ref imdata, 50, 50))
                         {
                             imdata.Close();
-                            facs.Add(processId.generalHeating);
+                            ids.Add(processId.generalHeating);
                         }
                     }
                 }
                 else if (CProductItemUtils.isAHUProductItem(m_prItem.productItem))
                 {
                     if (ahuProduct.hasSupplyAir())
-                        facs.Add(processId.airSupply);
+                        ids.Add(processId.airSupply);
                     if (ahuProduct.hasExtractAir())
-                        facs.Add(processId.airExhaust);
+                        ids.Add(processId.airExhaust);
                 }
-                return facs;
+                return ids;
             }
         }
 

@@ -15,8 +15,8 @@ namespace QProductBrowse.Common
   {
     protected static CProductSearchManager m_instance;
     private CProductSearch m_ps;
-    private CProductSearchFilter m_psFilter;
-    private CProductSearchFilter m_commmonFilter;
+    private CProductSearchFilter m_activeFilter;
+    private CProductSearchFilter m_commonFilter;
     public string PartClassId
     {
         get;set;
@@ -29,7 +29,7 @@ namespace QProductBrowse.Common
     {
         set
         {
-            m_psFilter = value;
+            m_activeFilter = value;
             applyFiltersTo(m_ps);
         }
     }
@@ -37,11 +37,11 @@ namespace QProductBrowse.Common
     {
         get
         {
-            return this.m_commmonFilter;
+            return this.m_commonFilter;
         }
         set
         {
-            this.m_commmonFilter = value;
+            this.m_commonFilter = value;
             applyFiltersTo(m_ps);
         }
     }
@@ -83,10 +83,10 @@ namespace QProductBrowse.Common
     public void applyFiltersTo(CProductSearch ps)
     {
       ps.resetFilters();
-      if(m_psFilter != null && !m_psFilter.empty)
-        m_psFilter.applyTo(ps);
-      if (m_commmonFilter != null && !m_commmonFilter.empty)
-          m_commmonFilter.applyTo(ps);
+      if(m_activeFilter != null && !m_activeFilter.empty)
+        m_activeFilter.applyTo(ps);
+      if (m_commonFilter != null && !m_commonFilter.empty)
+          m_commonFilter.applyTo(ps);
     }
 
     #region IDisposable Members

@@ -8,7 +8,7 @@ namespace QProductBrowse.Interfaces {
         IProductBrowseItem selectedItem { get; }
         bool enabled { get; set; }
 
-        void addNode(IProductBrowseItem obj);
+        void addNode(IProductBrowseItem bi);
         void copyFrom(IBrowseControl browseControl);
         /// <summary>
         /// The bool result lets callers learn whether a node was actually replaced.

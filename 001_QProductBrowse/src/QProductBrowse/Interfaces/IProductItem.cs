@@ -14,6 +14,6 @@ namespace QProductBrowse.Interfaces {
         /// <summary>
         /// Lets tree and list items take over each other's data, as both implement this.
         /// </summary>
-        void copyFrom(IProductItem ctrl);
+        void copyFrom(IProductItem pi);
     }
 }

@@ -282,8 +282,7 @@ namespace QProductBrowse.QProductBrowserForm
       if (m_selfChange)
         return;
 
-      String ms = m_settings.marketAreaCodeByName(m_frmBrowser.MarketAreaControl.SelectedItem as String);
-      m_settings.marketArea = ms;
+      m_settings.marketArea = m_settings.marketAreaCodeByName(m_frmBrowser.MarketAreaControl.SelectedItem as String);
       settingsUpdated.Invoke();
       initTree();
     }
@@ -314,7 +313,7 @@ namespace QProductBrowse.QProductBrowserForm
 
       // Saved and restored around setDataSourceSettings so the control events it raises come back
       // here and stop at the guard above.
-      bool s = m_selfChange;
+      bool savedSelfChange = m_selfChange;
 
       try
       {
@@ -330,7 +329,7 @@ namespace QProductBrowse.QProductBrowserForm
 
       m_selfChange = true;
       m_frmBrowser.setDataSourceSettings(useCloud ? m_settings.webFolder : m_settings.localFolder, useCloud);
-      m_selfChange = s;
+      m_selfChange = savedSelfChange;
 
       m_lastCloudState = useCloud;
       m_settings.cloudMode = useCloud ? CloudMode.Cloud : CloudMode.Local;
@@ -356,9 +355,7 @@ namespace QProductBrowse.QProductBrowserForm
       {
         // Built anew from languageId on every read, so it follows language changes.
         string lang = CCommonUtils.getLanguageCode(m_settings.languageId);
-        CultureInfo ci = new CultureInfo(lang);
-
-        return ci;
+        return new CultureInfo(lang);
       }
     }
 
@@ -615,7 +612,7 @@ namespace QProductBrowse.QProductBrowserForm
       m_frmBrowser.setStatusText(errStr);
     }
 
-    protected void contentUpdateEnd(object obj, EventArgs e)
+    protected void contentUpdateEnd(object sender, EventArgs e)
     {
       if (m_frmBrowser.mainForm.InvokeRequired)
       {
@@ -660,9 +657,9 @@ namespace QProductBrowse.QProductBrowserForm
       CProductSearchItem initial = m_initialSelItem;
       CProductSearchItem parent = new CProductSearchItem();
       CProductSearch psr = CThreadManager.instance.productSearcherByThread(Thread.CurrentThread);
-      CProductSearchItem[] nghb = new CProductSearchItem[] {};
+      CProductSearchItem[] siblings = new CProductSearchItem[] {};
 
-      if (!psr.getOwnerAndSiblingNodesOf(ref initial, ref parent, ref nghb))
+      if (!psr.getOwnerAndSiblingNodesOf(ref initial, ref parent, ref siblings))
         return;
 
       // Climbs from the saved item towards its family, stopping when the parent is a group, a
@@ -675,7 +672,7 @@ namespace QProductBrowse.QProductBrowserForm
         initial = parent;
         parent = new CProductSearchItem();
 
-        if (!psr.getOwnerAndSiblingNodesOf(ref initial, ref parent, ref nghb))
+        if (!psr.getOwnerAndSiblingNodesOf(ref initial, ref parent, ref siblings))
           return;
       }
 

@@ -126,20 +126,20 @@ namespace QProductBrowse.QProductBrowserForm
         {
             // Returns whether the search found any subnodes at all, even if every one of them was
             // filtered out as a family or size.
-            CProductSearchItem[] dscArr = new CProductSearchItem[0];
+            CProductSearchItem[] subItems = new CProductSearchItem[0];
             CProductSearchItem bnItem = baseNode.productItem;
             CProductSearch productSearchProxy = CThreadManager.instance.productSearcherByThread(System.Threading.Thread.CurrentThread);   
-            productSearchProxy.getSubNodesOf(ref bnItem, ref dscArr);
-            for (int index = 0;index<dscArr.Length;++index)
+            productSearchProxy.getSubNodesOf(ref bnItem, ref subItems);
+            for (int index = 0;index<subItems.Length;++index)
             {
                 // A draft node holds at most one placeholder child. It is dropped once, before the
                 // first real subnode is added, so refilling the node does not duplicate it.
                 if (baseNode.draft && baseNode.subNodeCount() == 1 && index==0)
                     baseNode.removeNodeAt(0);
 
-                if (!dscArr[index].isProductFamily() && !dscArr[index].isProductSize())
+                if (!subItems[index].isProductFamily() && !subItems[index].isProductSize())
                 {
-                    CQproductBrowser.prItemFactory.createProductBrowseItem(CQproductBrowser.primaryPcId, dscArr[index], subNode =>
+                    CQproductBrowser.prItemFactory.createProductBrowseItem(CQproductBrowser.primaryPcId, subItems[index], subNode =>
                     {
                         subNode.draft = true;
                         baseNode.addSubNode(subNode);
@@ -154,7 +154,7 @@ namespace QProductBrowse.QProductBrowserForm
             // The draft flag tells the expand and select handlers whether this node still needs
             // filling.
             baseNode.draft = draft;
-            return dscArr.Length > 0;
+            return subItems.Length > 0;
         }
 
         /// <summary>
@@ -172,10 +172,10 @@ namespace QProductBrowse.QProductBrowserForm
                 // pbi is read after the factory call, so the callback must have run by the time
                 // the factory returns.
                 IProductBrowseItem pbi = null;
-                CQproductBrowser.prItemFactory.createProductBrowseItem(CQproductBrowser.primaryPcId, parentNode, parentNode1 =>
+                CQproductBrowser.prItemFactory.createProductBrowseItem(CQproductBrowser.primaryPcId, parentNode, parentBrowseItem =>
                 {
                     //Check to see if this is a database root node;
-                    if (parentNode1.isDbRoot && !parentNode1.productItem.isDatabase())
+                    if (parentBrowseItem.isDbRoot && !parentBrowseItem.productItem.isDatabase())
                     {
                         CProductTreeNode siblingNodeProduct = siblingNode as CProductTreeNode;
                         siblingNodeProduct.setIsDbRoot(true);
@@ -183,22 +183,22 @@ namespace QProductBrowse.QProductBrowserForm
                     }
                     else
                     {
-                        pbi = parentNode1;
+                        pbi = parentBrowseItem;
                         if (includeSiblings)
                         {
-                            parentNode1.addSubNode(siblingNode);
-                            foreach (CProductSearchItem item1 in siblings)
+                            parentBrowseItem.addSubNode(siblingNode);
+                            foreach (CProductSearchItem siblingItem in siblings)
                             {
                                 // siblingNode was already added above, so it is matched by id and
                                 // skipped here.
-                                if (siblingNode.productItem.id == item1.id) continue;
-                                CQproductBrowser.prItemFactory.createProductBrowseItem(CQproductBrowser.primaryPcId, item1, siblingNode1 =>
+                                if (siblingNode.productItem.id == siblingItem.id) continue;
+                                CQproductBrowser.prItemFactory.createProductBrowseItem(CQproductBrowser.primaryPcId, siblingItem, siblingBrowseItem =>
                                 {
-                                    parentNode1.addSubNode(siblingNode1);
-                                    siblingNode1.draft = true;
+                                    parentBrowseItem.addSubNode(siblingBrowseItem);
+                                    siblingBrowseItem.draft = true;
                                     // Each new sibling gets a draft child so it shows as
                                     // expandable without loading its whole subtree.
-                                    createNextBrowseNode(siblingNode1, true);
+                                    createNextBrowseNode(siblingBrowseItem, true);
                                 });
                             }
                         }
@@ -265,13 +265,13 @@ namespace QProductBrowse.QProductBrowserForm
             // Items without a category have no group and are ignored.
             if (ptn.category == NodeCategory.Undef) return;
 
-            TreeNode categorNode = FinCategoryNodeFor(ptn);
-            if (categorNode != null)
+            TreeNode categoryNode = FindCategoryNodeFor(ptn);
+            if (categoryNode != null)
             {
-                if (!(CProductTreeNode.findAndCombineNode(categorNode.Nodes, ptn)))
+                if (!(CProductTreeNode.findAndCombineNode(categoryNode.Nodes, ptn)))
                 {
                     if (createNextBrowseNode(ptn, true))
-                        categorNode.Nodes.Add(ptn);
+                        categoryNode.Nodes.Add(ptn);
                 }
             }
         }
@@ -282,18 +282,18 @@ namespace QProductBrowse.QProductBrowserForm
             if (!(bi.isDbRoot)) return false;
             CProductTreeNode ptn = bi as CProductTreeNode;
             if (ptn == null) return false;
-            TreeNode categorNode = FinCategoryNodeFor(ptn);
-            if (categorNode != null)
+            TreeNode categoryNode = FindCategoryNodeFor(ptn);
+            if (categoryNode != null)
             {
-                foreach (TreeNode tn in categorNode.Nodes)
+                foreach (TreeNode tn in categoryNode.Nodes)
                 {
                     if (tn.Name == ptn.Name)
                     {
-                        int index = categorNode.Nodes.IndexOf(tn);
+                        int index = categoryNode.Nodes.IndexOf(tn);
                         if (index != -1)
                         {
-                            categorNode.Nodes.Remove(tn);
-                            categorNode.Nodes.Insert(index, ptn);
+                            categoryNode.Nodes.Remove(tn);
+                            categoryNode.Nodes.Insert(index, ptn);
                             return true;
                         }
                     }
@@ -319,7 +319,7 @@ namespace QProductBrowse.QProductBrowserForm
             base.reset();
         }
 
-        private TreeNode FinCategoryNodeFor(CProductTreeNode ptn)
+        private TreeNode FindCategoryNodeFor(CProductTreeNode ptn)
         {
             // Category nodes are found by Tag equal to the category. A missing group is created on
             // demand and appended at the top level.

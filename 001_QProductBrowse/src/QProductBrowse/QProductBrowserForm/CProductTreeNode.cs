@@ -46,9 +46,9 @@ namespace QProductBrowse.QProductBrowserForm
             m_processInfo = new CProductProcessInfo(this, CProcessInfo.empty);
             this.isDbRoot = isDbRoot;
 
-            string[] sa = psItem.id.Split(';');
-            if (sa.Length < 2) return;
-            m_dbFileName = sa[1];
+            string[] idFields = psItem.id.Split(';');
+            if (idFields.Length < 2) return;
+            m_dbFileName = idFields[1];
             if(isDbRoot) this.ToolTipText = m_dbFileName;
         }
 
@@ -155,9 +155,9 @@ namespace QProductBrowse.QProductBrowserForm
 		{
 			foreach(TreeNode tn in Nodes)
 			{
-				CProductTreeNode theCnc = tn as CProductTreeNode;
-				if (tn.Name == name) return theCnc;
-				CProductTreeNode candidate = theCnc.find(name);
+				CProductTreeNode childNode = tn as CProductTreeNode;
+				if (tn.Name == name) return childNode;
+				CProductTreeNode candidate = childNode.find(name);
 				if (candidate != null) return candidate;
 			}
 			return null;
@@ -193,8 +193,8 @@ namespace QProductBrowse.QProductBrowserForm
 			{
 				if (tn.Name == ptn.Name)
 				{
-					CProductTreeNode pTn = tn as CProductTreeNode;
-					pTn.combineNode(ptn);
+					CProductTreeNode existingNode = tn as CProductTreeNode;
+					existingNode.combineNode(ptn);
 					return true;
 				}
 			}
@@ -213,29 +213,29 @@ namespace QProductBrowse.QProductBrowserForm
         /// </summary>
         private static string categoryNodeText(NodeCategory cat)
         {
-            string pipeRefPipepartTxt = string.Empty;
+            string seriesTxt = string.Empty;
             if (CCommonUtils.isPipepartPartClass(CQproductBrowser.primaryPcId))
-                pipeRefPipepartTxt = Resources.Txt_Pipe_Series;
+                seriesTxt = Resources.Txt_Pipe_Series;
 
             else if(CCommonUtils.isDuctpartPartClass(CQproductBrowser.primaryPcId))
-                pipeRefPipepartTxt = Resources.Txt_Duct_Series;
+                seriesTxt = Resources.Txt_Duct_Series;
 
             else if (CCommonUtils.isCableTraypartPartClass(CQproductBrowser.primaryPcId))
-                pipeRefPipepartTxt = Resources.Txt_CT_Series;
+                seriesTxt = Resources.Txt_CT_Series;
 
             else if (CCommonUtils.isConduitpartPartClass(CQproductBrowser.primaryPcId))
-                pipeRefPipepartTxt = Resources.Txt_conduit_Series;
+                seriesTxt = Resources.Txt_conduit_Series;
 
             switch (cat)
             {
                 case NodeCategory.Generic:
-                    return string.Format("{0} {1}", Resources.Txt_Generic, pipeRefPipepartTxt);
+                    return string.Format("{0} {1}", Resources.Txt_Generic, seriesTxt);
 
                 case NodeCategory.Standard:
-                    return string.Format("{0} {1}", Resources.Txt_Standard, pipeRefPipepartTxt);
+                    return string.Format("{0} {1}", Resources.Txt_Standard, seriesTxt);
 
                 case NodeCategory.Manufacturer:
-                    return string.Format("{0} {1}", Resources.Txt_Manufacturer, pipeRefPipepartTxt);
+                    return string.Format("{0} {1}", Resources.Txt_Manufacturer, seriesTxt);
 
                 // Undef has no display text, so asking for one throws.
                 default:

@@ -111,8 +111,8 @@ namespace QProductBrowse.QProductBrowserForm
         /// </summary>
         private static List<CSizeItem> ParseToList(List<string> pSubItems)
         {
-            Dictionary<string, List<string>> tmpItemsList = new Dictionary<string, List<string>>();
-            HashSet<string> tmpItemsHash = new HashSet<string>();
+            Dictionary<string, List<string>> valuesByKey = new Dictionary<string, List<string>>();
+            HashSet<string> leafCodes = new HashSet<string>();
 
             foreach (string item in pSubItems)
             {
@@ -123,27 +123,27 @@ namespace QProductBrowse.QProductBrowserForm
                     string value = item.Substring(posIndex + 1);
 
                     List<string> values;
-                    if (tmpItemsList.TryGetValue(key, out values)) values.Add(value);
-                    else tmpItemsList.Add(key, new List<string> { value });
+                    if (valuesByKey.TryGetValue(key, out values)) values.Add(value);
+                    else valuesByKey.Add(key, new List<string> { value });
                 }
                 else
                 {
-                    if (!tmpItemsHash.Contains(item)) tmpItemsHash.Add(item);
+                    if (!leafCodes.Contains(item)) leafCodes.Add(item);
                 }
             }
 
             List<CSizeItem> res = new List<CSizeItem>();
 
             //items with separator with more than one value must have children
-            var list = from item in tmpItemsHash.Cast<string>() select new CSizeItem(item);
+            var list = from item in leafCodes select new CSizeItem(item);
             res.AddRange(list.ToList());
 
-            var wait = tmpItemsList.GetEnumerator();
-            while (wait.MoveNext())
+            var groupEnumerator = valuesByKey.GetEnumerator();
+            while (groupEnumerator.MoveNext())
             {
-                CSizeItem item = new CSizeItem(wait.Current.Key);
-                if (wait.Current.Value.Count > 1) item.Items.AddRange(ParseToList(wait.Current.Value));
-                else if (wait.Current.Value.Count == 1) item.Name = string.Format("{0}{1}{2}", item.Name, CSizeItem.SEPARATOR, wait.Current.Value[0]);
+                CSizeItem item = new CSizeItem(groupEnumerator.Current.Key);
+                if (groupEnumerator.Current.Value.Count > 1) item.Items.AddRange(ParseToList(groupEnumerator.Current.Value));
+                else if (groupEnumerator.Current.Value.Count == 1) item.Name = string.Format("{0}{1}{2}", item.Name, CSizeItem.SEPARATOR, groupEnumerator.Current.Value[0]);
 
                 res.Add(item);
             }

@@ -204,7 +204,7 @@ namespace QProductBrowse.QProductBrowserForm.QProductBrowseThreading
             }
             else
             {
-                String iStr = Properties.Resources.Status_IndexUpdate + " ";
+                String statusPrefix = Properties.Resources.Status_IndexUpdate + " ";
                 String[] downloadPaths = new String[1];
                 String[] deletePaths = new String[1];
                 String[] loadingAnim = new String[] { "/", "--", "\\", "|" };
@@ -212,7 +212,7 @@ namespace QProductBrowse.QProductBrowserForm.QProductBrowseThreading
                 if (QpdSrv.checkContentIndexUpdate(ref downloadPaths, ref deletePaths))
                 {
                     if (downloadPaths.Length > 0 || deletePaths.Length > 0)
-                        statusMessage(iStr + "|");
+                        statusMessage(statusPrefix + "|");
 
                     int counter = 0;
                     int currentChar = 0;
@@ -226,7 +226,7 @@ namespace QProductBrowse.QProductBrowserForm.QProductBrowseThreading
                         // Slow down to avoid flickering
                         if (counter % 5 == 0)
                         {
-                            statusMessage(iStr + loadingAnim[currentChar]);
+                            statusMessage(statusPrefix + loadingAnim[currentChar]);
                             // Wraps back to the first frame after the fourth.
                             if (currentChar == loadingAnim.Length - 1)
                                 currentChar = 0;
@@ -241,7 +241,7 @@ namespace QProductBrowse.QProductBrowserForm.QProductBrowseThreading
                         // Slow down to avoid flickering
                         if (counter % 5 == 0)
                         {
-                            statusMessage(iStr + loadingAnim[currentChar]);
+                            statusMessage(statusPrefix + loadingAnim[currentChar]);
                             if (currentChar == loadingAnim.Length - 1)
                                 currentChar = 0;
                             else

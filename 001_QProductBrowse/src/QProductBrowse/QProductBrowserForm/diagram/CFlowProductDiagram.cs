@@ -152,7 +152,6 @@ namespace QProductBrowse.QProductBrowserForm.diagram
     {
       m_selfChange = true;
       m_tab.SuspendLayout();
-      int firstDgrIdx = m_tab.SelectedIndex;
       processId[] processIds = new processId[0];
       m_fpc.getProcessIdsForDiagram(ref processIds);
 
@@ -166,7 +165,6 @@ namespace QProductBrowse.QProductBrowserForm.diagram
       // Tabs are rebuilt only when the count changes; otherwise existing tabs are reused and
       // relabelled.
       bool reset = diagramTabCount() != processIds.Length;
-      int selIdx = m_tab.SelectedIndex;
       int beg_idx = clearTabs(reset);
       int tabIdx = beg_idx;
       bool selPrFound = false;

@@ -56,10 +56,10 @@ namespace QProductBrowse.QProductBrowserForm.diagram
         // diagram is still redrawn.
         if (q > 0.0001f && dp > 0.0001f)
         {
-          float speedOutQOut = 0f;
-          float speedOutDpOut = 0f;
-          if (m_ppc.findCurvePointForNetwork(q, dp, ref speedOutQOut, ref speedOutDpOut))
-            m_ppc.setOperationPoint(speedOutQOut, speedOutDpOut);
+          float curveQ = 0f;
+          float curveDp = 0f;
+          if (m_ppc.findCurvePointForNetwork(q, dp, ref curveQ, ref curveDp))
+            m_ppc.setOperationPoint(curveQ, curveDp);
         }
         updateDiagram();
       }

@@ -18,7 +18,6 @@ namespace QProductBrowse.QProductBrowserForm.diagram
     {
       m_selfChange = true;
       m_tab.SuspendLayout();
-      int firstDgrIdx = m_tab.SelectedIndex;
       bool reset = diagramTabCount() != requiredDiagTabs;
       int beg_idx = clearTabs(reset);
       if (requiredDiagTabs > 0)
