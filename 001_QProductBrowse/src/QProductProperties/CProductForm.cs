@@ -72,8 +72,7 @@ namespace QProductProperties
       // The form narrows to the left pane plus half the splitter. Example: distance 400 and
       // splitter width 4 give width 402. Panel2 also holds the Select and Close buttons and the
       // link layout.
-      System.Drawing.Size size = new System.Drawing.Size(m_splitMain.SplitterDistance + m_splitMain.SplitterWidth / 2, Size.Height);
-      Size = size;
+      Size = new System.Drawing.Size(m_splitMain.SplitterDistance + m_splitMain.SplitterWidth / 2, Size.Height);
       m_splitMain.Panel2Collapsed = true;
     }
     // --------------------------------------------------------------------------

@@ -17,7 +17,7 @@ namespace QProductProperties
     class CProductPropertiesItem: CPropertyProduct
         , IProductPropertiesItem
     {
-        private List<CPropertySizeListITem> m_sizeItems;
+        private List<CPropertySizeListItem> m_sizeItems;
         private QProductBrowse.Common.CProductProcessInfo m_prInfo;
 
         public CProductPropertiesItem(partClassId pcId, string familyId, string sizeId, CConnectionSize conSize, QProductBrowse.Common.CProcessInfo prInfo)
@@ -92,28 +92,28 @@ namespace QProductProperties
             }
         }
 
-        public List<CPropertySizeListITem>
+        public List<CPropertySizeListItem>
         sizes
         {
             get
             {
                 // A size item takes its list from its owner family; a family builds its own;
                 // anything else gets an empty list, never null.
-                List<CPropertySizeListITem> v = null;
+                List<CPropertySizeListItem> sizeList = null;
                 if(owner != null)
-                    v = ((CProductPropertiesItem)owner).sizeItems;
+                    sizeList = ((CProductPropertiesItem)owner).sizeItems;
                 else
                 if(productItem.isProductFamily())
-                    v = sizeItems;
+                    sizeList = sizeItems;
 
-                if(v == null)
-                    v = new List<CPropertySizeListITem>();
+                if(sizeList == null)
+                    sizeList = new List<CPropertySizeListItem>();
 
-                return v;
+                return sizeList;
             }
         }
 
-        private List<CPropertySizeListITem>
+        private List<CPropertySizeListItem>
         sizeItems
         {
             get
@@ -136,7 +136,7 @@ namespace QProductProperties
             if(pi is CProductPropertiesItem)
             {
                 CProductPropertiesItem ppi = pi as CProductPropertiesItem;
-                m_sizeItems = new List<CPropertySizeListITem>();
+                m_sizeItems = new List<CPropertySizeListItem>();
                 // A size item has no size list of its own.
                 if(ppi.sizeItems != null)
                     m_sizeItems.AddRange(ppi.sizeItems);
@@ -426,13 +426,13 @@ namespace QProductProperties
             return false;
         }
 
-        public static CPropertySizeListITem
+        public static CPropertySizeListItem
         createProductPropertiesListItem(IProductPropertiesItem owner, CProductSearchItem listPsi)
         {   
             // Each size row shares a copy of the owner's process settings made when the row is
             // created.
             QProductBrowse.Common.CSizeListItem sli = new QProductBrowse.Common.CSizeListItem(listPsi);
-            CPropertySizeListITem listItem = new CPropertySizeListITem(sli);
+            CPropertySizeListItem listItem = new CPropertySizeListItem(sli);
             listItem.processInfo.copyProcessFrom(owner.processInfo);
             return listItem;
         }
@@ -505,8 +505,7 @@ namespace QProductProperties
         createFamily(CProductSearchItem psiSize)
         {
             CProductSearchItem psi = new CProductSearchItem();
-            bool bYes = QProductBrowse.Common.CProductSearchManager.instance.productSearcher.getFamilyNodeOf(ref psiSize, ref psi);
-            if(bYes)
+            if( QProductBrowse.Common.CProductSearchManager.instance.productSearcher.getFamilyNodeOf(ref psiSize, ref psi) )
                 return psi;
             return null;
         }
@@ -522,29 +521,28 @@ namespace QProductProperties
             return null;
         }
 
-        private List<CPropertySizeListITem>
+        private List<CPropertySizeListItem>
         createSizeListItems(CProductSearchItem psiFamily)
         {
-            List<CPropertySizeListITem> psi = new List<CPropertySizeListITem>();
+            List<CPropertySizeListItem> listItems = new List<CPropertySizeListItem>();
             // Stays empty if the size lookup fails, so the result is never null.
             CProductSearchItem[] psa = new CProductSearchItem[ 0 ];
             if( QProductBrowse.Common.CProductSearchManager.instance.productSearcher.getSizeNodesOf(ref psiFamily, ref psa) )
             {
                 foreach(CProductSearchItem listPsi in psa)
                 {
-                    CPropertySizeListITem listCtrl = createProductPropertiesListItem(this, listPsi);
-                    psi.Add(listCtrl);
+                    listItems.Add(createProductPropertiesListItem(this, listPsi));
                 }
             }
-            return psi;
+            return listItems;
         }
 
         private void
         fetchProperties()
         {
-            CProductSearchItem tmp = productItem;
+            CProductSearchItem psItem = productItem;
             CPropertyItem[] props = new CPropertyItem[0];
-            if( QProductBrowse.Common.CProductSearchManager.instance.productSearcher.getProductPropertiesInfo(ref tmp, ref props) )
+            if( QProductBrowse.Common.CProductSearchManager.instance.productSearcher.getProductPropertiesInfo(ref psItem, ref props) )
             {
                 List<CPropertyItem> prList = new List<CPropertyItem>(props);
                 addProperties(prList);

@@ -64,11 +64,11 @@ namespace QProductProperties
         m_diagramCtrl.infoField.diagramClickable = false;
       }
       m_productView.propertyGrid.SelectedObject = ppiSize.sizes[m_selectedIndex];
-      Size size2 = Size;
+      Size formSize = Size;
       // The form grows by 20% and cannot shrink below that. Example: a height of 500 becomes 600.
-      size2.Height = (int)(Size.Height * 1.2);
-      Size = size2;
-      MinimumSize = size2;
+      formSize.Height = (int)(Size.Height * 1.2);
+      Size = formSize;
+      MinimumSize = formSize;
       m_initOk = true;
       return true;
     }
@@ -166,15 +166,14 @@ namespace QProductProperties
       if (lst.SelectedIndex == m_selectedIndex)
         return;
       m_selectedIndex = lst.SelectedIndex;
-      IProductListItem psi = lst.SelectedItem as IProductListItem;
-      m_geometryViewCtrl.display(psi);
+      IProductListItem sizeItem = lst.SelectedItem as IProductListItem;
+      m_geometryViewCtrl.display(sizeItem);
       if (m_diagramCtrl != null)
       {// Use a diagram control that uses properties data ( from ppiSize )
-        m_diagramCtrl.display(psi);
+        m_diagramCtrl.display(sizeItem);
       }
       // Instead of updating the selected object in the grid - clone and update
-      CPropertySizeListITem pslit = new CPropertySizeListITem(psi);
-      m_productView.propertyGrid.SelectedObject = pslit;
+      m_productView.propertyGrid.SelectedObject = new CPropertySizeListItem(sizeItem);
     }
     // Data --------------------------------
     private System.Windows.Forms.SplitContainer m_splitSide;

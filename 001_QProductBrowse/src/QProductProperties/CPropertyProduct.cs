@@ -22,8 +22,7 @@ namespace QProductProperties
 
         public string GetClassName()
         {
-            string sAttr = TypeDescriptor.GetClassName(this, true);
-            return sAttr;
+            return TypeDescriptor.GetClassName(this, true);
         }
 
         public AttributeCollection GetAttributes()

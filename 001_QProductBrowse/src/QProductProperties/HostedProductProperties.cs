@@ -66,10 +66,10 @@ namespace QProductProperties
     /// The geometry view gets the optional static image alongside the item; this always returns
     /// true.
     /// </summary>
-    private bool setProperties(CProductPropertiesItem ppi, Image staticImag)
+    private bool setProperties(CProductPropertiesItem ppi, Image staticImage)
     {
       m_propertiesVM.init(ppi, true);
-      m_geometryViewCtrl.display(ppi, staticImag);
+      m_geometryViewCtrl.display(ppi, staticImage);
       return true;
     }
 

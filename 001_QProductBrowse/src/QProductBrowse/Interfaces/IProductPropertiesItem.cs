@@ -17,6 +17,6 @@ namespace QProductBrowse.Interfaces {
         /// Sound data is checked per process, matching getSoundGraph in IProcessProduct.
         /// </summary>
         bool hasSoundData(processId process);
-        List<CPropertySizeListITem> sizes { get; }
+        List<CPropertySizeListItem> sizes { get; }
     }
 }

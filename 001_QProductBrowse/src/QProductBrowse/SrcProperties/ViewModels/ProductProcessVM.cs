@@ -135,8 +135,8 @@ namespace QProductBrowse.SrcProperties.ViewModels
 
         public bool SoundSpectrumVisible
         {
-            get { return m_soundSpectrum; }
-            set { m_soundSpectrum = value; OnPropertyChanged("SoundSpectrumVisible"); }
+            get { return m_soundSpectrumVisible; }
+            set { m_soundSpectrumVisible = value; OnPropertyChanged("SoundSpectrumVisible"); }
         }
         public bool DiagramClickable
         {
@@ -171,7 +171,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
         {
             // Guards against re-entry while product data is being written here or in
             // initProductData, since the input-change handler calls back into refreshDiagrams.
-            if (slefChange != 0)
+            if (m_selfChange != 0)
                 return;
             // A pending click moves the operating point in pixel coordinates relative to
             // m_diagramSz. A locked adjustment is passed along so it stays fixed.
@@ -194,7 +194,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
             COperationPoint opPt;
             if (m_processProduct.getOperationPoint(m_processId, out opPt))
             {
-                slefChange = 1;
+                m_selfChange = 1;
                 float q, p, s;
                 opPt.getPresentationValues(out q,out p,out s, processUnits);
                 string flow = processUnits.qvToString(m_processId, q);
@@ -214,7 +214,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
                     processUnits.veToString(m_processId, s),
                     opPt.adjustment.ToString("F1"),
                     opPt.totalSound.ToString("F0"));
-                slefChange = 0;
+                m_selfChange = 0;
             }
             //Lets update the diagram-images:
             if (!m_diagramSz.IsEmpty)
@@ -240,7 +240,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
         /// </summary>
         public void refreshDiagramsAdjusted()
         {
-            if (slefChange != 0)
+            if (m_selfChange != 0)
                 return;
             if (m_clickX > 0 || m_clickY > 0)
             {
@@ -292,7 +292,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
         #region Private Members
         private processId m_processId;
         private string m_title;
-        private bool m_soundSpectrum;
+        private bool m_soundSpectrumVisible;
         private bool m_diagramClickable;
         private int m_clickX;
         private int m_clickY;
@@ -304,7 +304,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
         private ProductDataInputVM m_prData;
         private IProcessProduct m_processProduct;
         private partClassId m_partClass;
-        short slefChange = 0;
+        short m_selfChange = 0;
         #endregion
         #region Private Functions
         /// <summary>
@@ -316,7 +316,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
             {
                 // Held at 1 while the data view model is built, and always reset in finally, even
                 // if a unit lookup throws.
-                slefChange = 1;
+                m_selfChange = 1;
                 ProductDataInputVM prData = new ProductDataInputVM();
                 string flowUnit = string.Empty;
                 string specificPowerUnit = string.Empty;
@@ -435,7 +435,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
             }
             finally
             {
-                slefChange = 0;
+                m_selfChange = 0;
             }
         }
         private void setIsClickable()
@@ -461,8 +461,8 @@ namespace QProductBrowse.SrcProperties.ViewModels
             float value;
             if (ProductData.getFlow((int)m_processId, out value))
             {
-                double retval = (double)value;
-                if (processUnits.convertQvUnits(m_processId, true, ref retval))
+                double flow = value;
+                if (processUnits.convertQvUnits(m_processId, true, ref flow))
                 {
                     float? adjLock = null;
                     if (ProductData.isAdjustmentLocked((int)m_processId))
@@ -471,7 +471,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
                         if (ProductData.getAdjustment((int)m_processId, out lockVal))
                             adjLock = lockVal;
                     }
-                    m_processProduct.setAdjustedOperationPoint(m_processId, (float)retval, adjLock);
+                    m_processProduct.setAdjustedOperationPoint(m_processId, (float)flow, adjLock);
                     // true keeps the user's typed text in the flow box.
                     refreshDiagrams(true);
                 }

@@ -45,24 +45,24 @@ namespace QProductBrowse.SrcProperties.ViewModels
         /// </summary>
         public bool WebLinkVisible
         {
-            get { return m_webLink; }
-            set { m_webLink = value; OnPropertyChanged("WebLinkVisible"); }
+            get { return m_webLinkVisible; }
+            set { m_webLinkVisible = value; OnPropertyChanged("WebLinkVisible"); }
         }
         /// <summary>
         /// Determines if the design software-link section of the properties control is expanded or not.
         /// </summary>
         public bool DesignSoftwareVisible
         {
-            get { return m_designSw; }
-            set { m_designSw = value; OnPropertyChanged("DesignSoftwareVisible"); }
+            get { return m_designSoftwareVisible; }
+            set { m_designSoftwareVisible = value; OnPropertyChanged("DesignSoftwareVisible"); }
         }
         /// <summary>
         /// Determines if the properties tab of the properties control is visible or not.
         /// </summary>
         public bool PropertiesVisible
         {
-            get { return m_properties; }
-            set { m_properties = value; OnPropertyChanged("PropertiesVisible"); }
+            get { return m_propertiesVisible; }
+            set { m_propertiesVisible = value; OnPropertyChanged("PropertiesVisible"); }
         }
         public List<ProductProcessVM> Processes
         {
@@ -195,7 +195,7 @@ namespace QProductBrowse.SrcProperties.ViewModels
             {
                 if (m_activeProcess != 0 && (int)id == m_activeProcess)
                     isDefault = false;
-                ProductProcessVM pr = new ProductProcessVM(m_model.productItem.pcId(), id, (IProcessProduct)m_model);
+                ProductProcessVM pr = new ProductProcessVM(m_model.productItem.pcId(), id, m_model);
                 pr.SoundSpectrumVisible = m_model.hasSoundData(id);
                 if (QProductBrowse.Common.CProductItemUtils.isFlowProductItem(m_model.productItem))
                 {
@@ -250,9 +250,9 @@ namespace QProductBrowse.SrcProperties.ViewModels
 
         #region Private Members
         private int m_activeProcess;
-        private bool m_webLink;
-        private bool m_designSw;
-        private bool m_properties;
+        private bool m_webLinkVisible;
+        private bool m_designSoftwareVisible;
+        private bool m_propertiesVisible;
         private List<ProductProcessVM> m_processes;
         private IProductPropertiesItem m_model;
         private object m_selectedProcess;

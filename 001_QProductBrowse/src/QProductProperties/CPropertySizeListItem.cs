@@ -9,13 +9,13 @@ namespace QProductProperties
     /// <summary>
     /// Wraps a size list item and adds its read-only properties; it has no sizes of its own.
     /// </summary>
-    class CPropertySizeListITem: CPropertyProduct
+    class CPropertySizeListItem: CPropertyProduct
         , IProductListItem, IProductPropertiesItem
     {
         private IProductListItem m_sListItem;
         private CProductPropertiesItem m_processProduct;
 
-        public CPropertySizeListITem(IProductListItem sli)
+        public CPropertySizeListItem(IProductListItem sli)
         {
             m_sListItem = sli;
             // Properties are loaded once, when the row is created.
@@ -63,9 +63,9 @@ namespace QProductProperties
         }
 
         public void
-        copyFrom(IProductItem ctrl)
+        copyFrom(IProductItem pi)
         {
-            m_sListItem.copyFrom(ctrl);
+            m_sListItem.copyFrom(pi);
         }
 
         public override string ToString()
@@ -110,13 +110,13 @@ namespace QProductProperties
             }
         }
 
-        public List<CPropertySizeListITem>
+        public List<CPropertySizeListItem>
         sizes
         {
             get
             {
                 // Size rows have no nested sizes; a new empty list is returned on each call.
-                return new List<CPropertySizeListITem>();
+                return new List<CPropertySizeListItem>();
             }
         }
 
@@ -172,9 +172,9 @@ namespace QProductProperties
 
         private class CSizeProcessProduct : CProductPropertiesItem
         {
-            private CPropertySizeListITem m_size;
+            private CPropertySizeListItem m_size;
 
-            public CSizeProcessProduct(CPropertySizeListITem size) : base(size.productItem)
+            public CSizeProcessProduct(CPropertySizeListItem size) : base(size.productItem)
             {
                 m_size = size;
             }
@@ -192,9 +192,9 @@ namespace QProductProperties
         private void
         fetchProperties()
         {
-            CProductSearchItem tmp = productItem;
+            CProductSearchItem psItem = productItem;
             CPropertyItem[] props = new CPropertyItem[0];
-            if( QProductBrowse.Common.CProductSearchManager.instance.productSearcher.getProductPropertiesInfo(ref tmp, ref props) )
+            if( QProductBrowse.Common.CProductSearchManager.instance.productSearcher.getProductPropertiesInfo(ref psItem, ref props) )
             {
                 List<CPropertyItem> prList = new List<CPropertyItem>(props);
                 addProperties(prList);

@@ -460,7 +460,7 @@ namespace QProductBrowse.QProductBrowserForm
 			set
 			{
 				m_Model.Value1 = value;
-				if(Value2Visible) OnPropertyChanged("Value2"); // Trigger validation for m_Value2 after m_Value1 changes.
+				if(Value2Visible) OnPropertyChanged("Value2"); // Trigger validation for Value2 after Value1 changes.
 			}
 		}
 
@@ -470,7 +470,7 @@ namespace QProductBrowse.QProductBrowserForm
 			set
 			{
 				m_Model.Value2 = value;
-				OnPropertyChanged("Value1"); // Trigger validation for m_Value1 after m_Value2 changes.
+				OnPropertyChanged("Value1"); // Trigger validation for Value1 after Value2 changes.
 			}
 		}
 
@@ -625,8 +625,7 @@ namespace QProductBrowse.QProductBrowserForm
 			// Sets the placeholder picture shown until the preview is ready.
 			m_Model = pProductListItem;
 
-			Assembly a = Assembly.GetExecutingAssembly();
-			string assemblyName = a.ManifestModule.Name;
+			string assemblyName = Assembly.GetExecutingAssembly().ManifestModule.Name;
 			// The module name must contain a dot. Example: "Browse.dll" gives
 			// "/Browse;component/Resources/generatingPreview.png".
 			string coreAssemblyName = assemblyName.Substring(0, assemblyName.IndexOf('.'));
@@ -770,16 +769,15 @@ namespace QProductBrowse.QProductBrowserForm
 
 		private void setSubItems(CProductSearchItem[] psItems)
 		{
-			List<string> subEntriesNames = new List<string>();
 			OnPropertyChanged("SizeTreeVisible");
 			SizeTree = null; // Hide the tree.
 			// The first entry is selected before the tree is assigned, so the view gets it already
 			// selected.
-			CSizeItemVM newSize = new CSizeItemVM(CSizeItemVM.GetSizeTree(psItems, m_Model));
-			newSize.RefreshTreeDelegate = RefreshSizesTree;
-			newSize.ProductChangeDelegate = ProductChangeDelegate;
-			newSize.SelectFirst();
-			SizeTree = newSize;
+			CSizeItemVM newTree = new CSizeItemVM(CSizeItemVM.GetSizeTree(psItems, m_Model));
+			newTree.RefreshTreeDelegate = RefreshSizesTree;
+			newTree.ProductChangeDelegate = ProductChangeDelegate;
+			newTree.SelectFirst();
+			SizeTree = newTree;
 		}
 
 		public void RefreshSizesTree(CSizeItemVM pSender)
@@ -883,7 +881,6 @@ namespace QProductBrowse.QProductBrowserForm
 
 		public void addItem(IProductListItem pi)
 		{
-			CProductListItem model = (pi as CProductListItem);
 			CListItemVM item = new CListItemVM(pi as CProductListItem);
 			item.ProductChangeDelegate = ProductChanged;
 			m_Items.Add(item);
@@ -1030,7 +1027,7 @@ namespace QProductBrowse.QProductBrowserForm
 			UpdateComboItems();
 			// Subscribed after the first UpdateComboItems, so the constructor does not reset the
 			// index.
-			PropertyChanged += CListItemVM_PropertyChanged;
+			PropertyChanged += CSearchParamsVM_PropertyChanged;
 		}
 
 		public void setPredefinedSearchParams(CProductSearchFilter filter)
@@ -1039,7 +1036,7 @@ namespace QProductBrowse.QProductBrowserForm
 			UpdateComboItems();
 		}
 
-		protected void CListItemVM_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		protected void CSearchParamsVM_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if(e.PropertyName == "SearchParams")
 			{
